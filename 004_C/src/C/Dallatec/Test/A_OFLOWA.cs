@@ -1,0 +1,23 @@
+using System;
+
+namespace Kouteizu.KZDataSet
+{
+    class DefA_OFLOWA : DefTable
+    {
+    	internal override DEFTABLE GetDEFTABLE()
+    	{
+    		return s_defTable;
+    	}
+
+        private static readonly DEFTABLE s_defTable = new DEFTABLE
+        (
+            "A_OFLOWA",
+            new DEFCOLUMN[]
+            {
+				new DEFCOLUMN(typeof(Int32), "RN"),
+				new DEFCOLUMN(typeof(Int32), "ColumnType1"),
+				new DEFCOLUMN(typeof(Int32), "ColumnType2"),
+			}
+        );
+    }
+}
