@@ -14,7 +14,7 @@ namespace KZCalendar
 	{
 		public const long _1dayticks = 864000000000;
 		public const long _1hourticks = 36000000000;
-		public const long _1minticks = 600000000;
+		public const long TICKS_PER_MIN = 600000000;
 
 		public static int StringToTime1440( string szTimeText )
 		{
@@ -36,7 +36,7 @@ namespace KZCalendar
 		}
 		public static long Time1440ToTicks( long time0To1440 )
 		{
-			return time0To1440 * _1minticks;
+			return time0To1440 * TICKS_PER_MIN;
 		}
 
 		public static int TicksToTime1440( long ticks, bool bForFinishDate )

@@ -211,7 +211,7 @@ namespace Kouteizu.NetworkCommand {
 		private static void AddUnsortedNode(TreeNode root) {
 			TreeNode unsorted = new TreeNode();
 			NodeTag tag = new NodeTag();
-			tag.S_STATUS = (UInt64)RESOURCESTATUS.RS_UNSORTED;
+			tag.S_STATUS = (uint)RESOURCESTATUS.RS_UNSORTED;
 			unsorted.Tag = tag;
 			root.Nodes.Add(unsorted);
 		}

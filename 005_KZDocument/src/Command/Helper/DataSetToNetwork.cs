@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Kouteizu.DataType;
 using Kouteizu.Network;
+using Constraint = Kouteizu.Network.Constraint;
 
 
 namespace Kouteizu.NetworkCommand.Helper
@@ -151,6 +152,7 @@ namespace Kouteizu.NetworkCommand.Helper
                 bar = new ActivityBar();
                 if (bar.ConvertFrom(row, mapOBJIDToActivityBar, mapOBJIDToResourceBar))
                 {
+                    bar.Document = doc;
                     doc.ActivityBars.Add(bar);
                 }
             }

@@ -39,6 +39,11 @@ namespace Kouteizu.Network
 		ID_R = 0,
 
 		/// <summary>
+		/// 資源ツリーです（A_TREER）。
+		/// </summary>
+		RESOURCE = 0,
+
+		/// <summary>
 		/// 配置対象ツリーのIDです。列挙名の末尾の数字はそのツリーの番号です。
 		/// </summary>
 		ID_1 = 1,
@@ -49,9 +54,19 @@ namespace Kouteizu.Network
 		ID_6 = 6,
 
 		/// <summary>
+		/// バーチャートの行を作る作業ツリー（A_TREE1）です。
+		/// </summary>
+		WBS = 1,
+
+		/// <summary>
 		/// 制約ツリーのIDです。列挙名の MS はマイルストーン（イベント）の略称です。
 		/// </summary>
 		ID_MS = 7,
+
+		/// <summary>
+		/// バーチャートのマイルストーン欄を作るツリー（A_TREEMS）です。
+		/// </summary>
+		SW = 7,
 
 		/// <summary>
 		/// ID の最大値です。
@@ -91,6 +106,20 @@ namespace Kouteizu.Network
 		WBSINFO_FORBID_DESCENDANT_PROPERTY			= 0x20000
 	};
 	#endregion // public enum NODESTATUS
+
+	#region public enum RESOURCESTATUS
+	/// <summary>
+	/// 資源ツリー（A_NODER）のノードの S_STATUS に格納されるフラグです。
+	/// </summary>
+	[Flags]
+	public enum RESOURCESTATUS
+	{
+		/// <summary>
+		/// 未分類グループ（資源ツリーの最後のノード）。グループノードで、ドラッグできません。
+		/// </summary>
+		RS_UNSORTED									= 0x00011
+	};
+	#endregion // public enum RESOURCESTATUS
 
 	#region public enum ARCS
 	/// <summary>

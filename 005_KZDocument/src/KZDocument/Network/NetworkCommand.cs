@@ -5,6 +5,7 @@ using System.Data;
 using Kouteizu.IO;
 using Kouteizu.DataType;
 using Kouteizu.Network;
+using Constraint = Kouteizu.Network.Constraint;
 
 namespace Kouteizu.NetworkCommand
 {

@@ -72,6 +72,11 @@ namespace Kouteizu.Network
         public ActivityBar() { SetDefaultValues(); }
 
         /// <summary>
+        /// バーが属するドキュメント
+        /// </summary>
+        public KZDocument Document { get; set; }
+
+        /// <summary>
         /// 資源情報
         /// </summary>
         public List<ResourceBar> ResourceBars
@@ -143,7 +148,7 @@ namespace Kouteizu.Network
                     return(false);
                 }
             }
-            else if ( eTreeID == TREEID.ID_1 )
+            else if ( eTreeID == TREEID.RESOURCE )
             {
                 /// 1番目の作業ツリーには、資源情報を持つことが出来ない。
                 if ( this.ResourceBars.Count > 0 )
@@ -213,14 +218,14 @@ namespace Kouteizu.Network
                 }
                 return(m_TreeNodes[(int)eTreeID]);
             }
-            else if ( eTreeID == TREEID.ID_1 )
+            else if ( eTreeID == TREEID.RESOURCE )
             {
                 /// 1番目の作業ツリーには、資源情報を持つことが出来ない。
                 if ( this.ResourceBars.Count > 0 )
                 {
-                    m_TreeNodes[(int)TREEID.ID_1] = null;
+                    m_TreeNodes[(int)TREEID.RESOURCE] = null;
                 }
-                return(m_TreeNodes[(int)TREEID.ID_1]);
+                return(m_TreeNodes[(int)TREEID.RESOURCE]);
             }
             else
             {
@@ -256,7 +261,7 @@ namespace Kouteizu.Network
         /// <param name="node">TreeNodeへの参照</param>
         public override void SetTreeNode(TREEID eTreeID, TreeNode node)
         {
-            if ( eTreeID == TREEID.ID_1 )
+            if ( eTreeID == TREEID.RESOURCE )
             {
                 /// 1番目の作業ツリーには、資源情報を持つことが出来ない。
                 if ( this.ResourceBars.Count > 0 )
@@ -266,7 +271,7 @@ namespace Kouteizu.Network
                     throw new KZDataTypeException("SetTreeNode Failed." +
                         " Activity cannot attach to a resource tree when it has some resources.");
                 }
-                m_TreeNodes[(int)TREEID.ID_1] = node;
+                m_TreeNodes[(int)TREEID.RESOURCE] = node;
             }
             else
             {

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 using Kouteizu.Network;
+using Constraint = Kouteizu.Network.Constraint;
 using Kouteizu.DataType;
 using System.Data;
 using System.Collections.Generic;
@@ -1888,6 +1889,7 @@ namespace Kouteizu.NetworkCommand
 			{
 				created.S_STATUS |= ASH_ISMILESTONE;
 			}
+			created.Document = m_doc;
 			m_doc.ActivityBars.Add(created); // To avoid removing just after creation.
 			_AttachToTrees(created);
 			return created;
@@ -1911,6 +1913,7 @@ namespace Kouteizu.NetworkCommand
 			ActivityBar created = new ActivityBar();
 			created.S_HOMETREEID = (int)eTreeID;
 			created.SetTreeNode(eTreeID, groupnode);
+			created.Document = m_doc;
 			m_doc.ActivityBars.Add(created); // To avoid removing just after creation.
 			
 			_AttachToTrees(created);

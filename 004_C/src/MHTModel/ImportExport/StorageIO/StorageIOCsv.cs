@@ -49,12 +49,12 @@ namespace Kouteizu.IO
             {
                 throw new StorageIOException(szStorageName + "へアクセスできません。");
             }
-            if (szStorageName.EndsWith("\\"))//既に\がついていれば、つけない
+            if (szStorageName.EndsWith(Path.DirectorySeparatorChar.ToString()))//既に\がついていれば、つけない
             {
                 m_szDirectory = szStorageName;
                 return;
             }
-            m_szDirectory = szStorageName + "\\";
+            m_szDirectory = szStorageName + Path.DirectorySeparatorChar;
         }
 
         private void SaveTable(DataTable table) {

@@ -349,6 +349,7 @@ namespace Kouteizu.NetworkCommand
                 newA.CorrectTreeNodeRelations();
 
                 // 要素をリストに登録する。
+                newA.Document = docDst;
                 docDst.ActivityBars.Add(newA);
                 foreach (ResourceBar r in newA.ResourceBars)
                 {
@@ -595,6 +596,7 @@ namespace Kouteizu.NetworkCommand
             bar.CorrectTreeNodeRelations();
 
             // 要素をリストに登録する。
+            bar.Document = docDst;
             docDst.ActivityBars.Add(bar);
             foreach (ResourceBar r in bar.ResourceBars)
             {

@@ -1,0 +1,35 @@
+using System;
+
+
+namespace Kouteizu.DataType
+{
+    #region class KZUInt32
+
+    /// <summary>
+    /// An unsigned integer number with support for NULL.
+    /// </summary>
+    public struct KZUInt32
+    {
+        /////////////////////////////////////////////////////////////
+        #region Members
+        bool m_bValid;
+        uint m_value;
+        #endregion
+
+
+        /////////////////////////////////////////////////////////////
+        #region Methods
+
+        public object ConvToValueOfDataTable()
+        {
+            if (this.m_bValid == false)
+            {
+                return System.DBNull.Value;
+            }
+
+            return this.m_value;
+        }
+        #endregion
+    }
+    #endregion
+}
