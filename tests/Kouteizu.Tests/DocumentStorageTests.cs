@@ -28,10 +28,10 @@ namespace Kouteizu.Tests
 		{
 			Assert.Equal("サンプル \"工程\", 1", doc.GetProjectTitle());
 			Assert.Equal(4, doc.ActivityBars.Count);
-			ActivityBar a1 = doc.ActivityBars.Find(b => b.S_DES == "作業1");
-			ActivityBar a2 = doc.ActivityBars.Find(b => b.S_DES == "作業2");
-			ActivityBar a3 = doc.ActivityBars.Find(b => b.S_DES == "作業3");
-			Assert.Equal(Sample.Start.AddDays(10), a3.S_ES[0]);
+			ActivityBar a1 = doc.ActivityBars.Find(b => b.S_DES == "掘削");
+			ActivityBar a2 = doc.ActivityBars.Find(b => b.S_DES == "配筋");
+			ActivityBar a3 = doc.ActivityBars.Find(b => b.S_DES == "打設");
+			Assert.Equal(MakeSample.Program.Start.AddDays(10), a3.S_ES[0]);
 			Assert.True(doc.ActivityBars.Find(b => b.S_DES == "完了").IsMilestone());
 			Constraint c = Assert.Single(doc.Constraints);
 			Assert.Same(a1, c.Precedence);
@@ -53,8 +53,9 @@ namespace Kouteizu.Tests
 		[InlineData("xml")]
 		public void SaveAndLoadKeepsTheDocument(string format)
 		{
-			KZCommand cmd;
-			Sample.Create(out cmd);
+			KZDocument doc = MakeSample.Program.CreateSample();
+			doc.KZDataSet.Tables["A_ODOC"].Rows[0]["PROTTL_TITLE"] = "サンプル \"工程\", 1";
+			KZCommand cmd = new KZCommand(doc);
 			Encoding sjis = Encoding.GetEncoding(932);
 			StorageIO io = format == "kzd" ? new StorageIOKzd(sjis) : format == "csv" ? (StorageIO)new StorageIOCsv(sjis) : new StorageIOXml(sjis);
 			string path = format == "csv" ? dir : Path.Combine(dir, "sample." + format);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Kouteizu.Network;
+using Kouteizu.Commands;
 
 namespace AppExcelBarchart
 {

@@ -604,8 +604,8 @@ namespace AppExcelBarchart
         }
         private static string GetUserSettingsPath(string appName)
         {
-            return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) 
-                + @"\WebI\Kouteizu\" + appName + @"\" + appName + ".settings";
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+                "WebI", "Kouteizu", appName, appName + ".settings");
         }
 
 

@@ -1,5 +1,6 @@
 using System;
 using KZCalendar;
+using ExcelConstants;
 
 namespace AppExcelBarchart
 {

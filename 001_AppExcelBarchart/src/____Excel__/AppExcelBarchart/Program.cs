@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using KZCalendar;
-using KZDocument;
+using Kouteizu.Network;
 
 namespace AppExcelBarchart
 {
