@@ -133,8 +133,8 @@ namespace ToolsCsvEditor
 		private string GetToolsCsvFilePath()
 		{
 			if( appData ) {
-				return Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ) +
-						@"\WebI\kouteizu\option";
+				return Path.Combine( Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ),
+						"WebI", "kouteizu", "option" );
 			}
 			else
 				return GetInstallDirectory();
@@ -184,7 +184,7 @@ namespace ToolsCsvEditor
 		public void LoadToolsCsv()
 		{
 			this.records.Clear();
-			string fileName = GetToolsCsvFilePath() + @"\Tools.csv";
+			string fileName = Path.Combine(GetToolsCsvFilePath(), "Tools.csv");
 			if( !File.Exists(fileName) ) {
 				return;
 			}
@@ -218,7 +218,7 @@ namespace ToolsCsvEditor
 		public void SaveToolsCsv()
 		{
 			Encoding enc = Encoding.GetEncoding(932);
-			string fileName = GetToolsCsvFilePath() + @"\Tools.csv";
+			string fileName = Path.Combine(GetToolsCsvFilePath(), "Tools.csv");
 			using (StreamWriter writer = new StreamWriter(fileName, false, enc))
 			{
 				foreach (ToolsCsvRecord record in records)
