@@ -117,6 +117,12 @@ namespace Kouteizu.Tests
 			Assert.Same(resources.LastNode, rebar.GetTreeNode(TREEID.RESOURCE).Parent);
 			Assert.Throws<KZCommandException>(() => cmd.InsertResourceBar(rebar, -1, new UPString("NONE")));
 
+			// 作業を資源のグループへ動かすと、その資源が付く
+			cmd.MoveBar(rebar, resources.Nodes[1].Nodes[0]);
+			Assert.Equal("WORKER", (string)Assert.Single(rebar.ResourceBars).S_RES_CODE);
+			Assert.Same(resources.Nodes[1].Nodes[0], rebar.ResourceBars[0].GetTreeNode(TREEID.RESOURCE));
+			Assert.Null(rebar.GetTreeNode(TREEID.RESOURCE));
+
 			cmd.ChangeResourceCodeOfResourceMaster(new Dictionary<UPString, UPString> { { new UPString("CRANE"), new UPString("LIFT") } });
 			Assert.Equal("LIFT", (string)crane.S_RES_CODE);
 			Assert.Throws<KZCommandException>(() => cmd.ChangeResourceCodeOfResourceMaster(
@@ -127,15 +133,16 @@ namespace Kouteizu.Tests
 
 			KZDocument loaded = SaveAndLoad(doc);
 			Assert.Equal(new[] { "WORKER", "LIFT", "" }, Codes(loaded.GetRootNode(TREEID.RESOURCE)));
-			Assert.Equal(2, loaded.ResourceBars.Count);
+			Assert.Equal(3, loaded.ResourceBars.Count);
 
 			cmd.RemoveResourceBar(crane);
 			Assert.Same(resources.LastNode, dig.GetTreeNode(TREEID.RESOURCE).Parent);
 			cmd.RemoveAllResourcesFromActivityBar(pour);
-			Assert.Empty(doc.ResourceBars);
-			cmd.InsertResourceBar(pour, -1, new UPString("WORKER"));
-			cmd.RemoveResourceMaster(new UPString("WORKER"));
 			Assert.Empty(pour.ResourceBars);
+			Assert.Single(doc.ResourceBars);
+			cmd.RemoveResourceMaster(new UPString("WORKER"));
+			Assert.Empty(rebar.ResourceBars);
+			Assert.Empty(doc.ResourceBars);
 			Assert.Equal(new[] { "LIFT", "" }, Codes(resources));
 			Assert.Single(doc.KZDataSet.Tables["A_RDEF"].Rows);
 		}
@@ -209,6 +216,95 @@ namespace Kouteizu.Tests
 			Assert.Equal("サンプル工程", root.Text);
 
 			Assert.Equal(new[] { "基礎", "[未分類]" }, Names(SaveAndLoad(doc).GetRootNode(TREEID.WBS)));
+		}
+	
+		static KZDocument NewDocument()
+		{
+			KZDocument dst = new KZDocument();
+			new KZCommand(dst).InitializeDocument();
+			return dst;
+		}
+
+		[Fact]
+		public void CopyingHierarchiesBarsAndCalendars()
+		{
+			KZDocument dst = NewDocument();
+			TreeNode dstRoot = dst.GetRootNode(TREEID.WBS);
+			KZCommand.COPY_SRCINFO info = new KZCommand.COPY_SRCINFO();
+			info.nodeSource = group;
+			info.iDepth = -1;
+			List<KZCommand.COPY_SRCINFO> infos = new List<KZCommand.COPY_SRCINFO> { info };
+			Dictionary<TreeNode, TreeNode> map = new Dictionary<TreeNode, TreeNode>();
+			Assert.True(KZCommand.DOCSCopyHierarchies(dst, dstRoot, 1, 0, doc, infos, map, true));
+			Assert.Single(dstRoot.Nodes);
+			Assert.Throws<KZCommandException>(() => KZCommand.DOCSCopyHierarchies(dst, dst.GetRootNode(TREEID.RESOURCE), 1, 0, doc, infos, map, false));
+			Assert.Throws<KZCommandException>(() => KZCommand.DOCSCopyHierarchies(dst, dst.GetRootNode(TREEID.ID_MS).Nodes[0], 1, 0, doc, infos, map, false));
+			KZCommand.DOCSCopyHierarchies(dst, dstRoot, 1, 0, doc, infos, map, false);
+			Assert.Equal(new[] { "基礎工事", "[未分類]" }, Names(dstRoot).ConvertAll(n => n ?? "[未分類]"));
+			Assert.Equal(new[] { "掘削", "配筋", "打設" }, Names(dstRoot.Nodes[0]));
+
+			// 作業バーは、写したノードに、日付と制約と資源を持って写る
+			Assert.True(KZCommand.DOCSCopyActivityBars(dst, dstRoot, -1, 0, false, doc, TREEID.WBS,
+				new List<ActivityBar> { dig, rebar, pour }, map, false));
+			Assert.Equal(3, dst.ActivityBars.Count);
+			ActivityBar copied = dst.ActivityBars.Find(b => b.S_DES == "配筋");
+			Assert.Equal(rebar.S_ES[0], copied.S_ES[0]);
+			Assert.Same(dstRoot.Nodes[0].Nodes[1], copied.GetTreeNode(TREEID.WBS));
+			Constraint c = Assert.Single(dst.Constraints);
+			Assert.Same(copied, c.Subsequent);
+			Assert.Equal("WORKER", (string)Assert.Single(dst.ResourceBars).S_RES_CODE);
+			Assert.NotNull(new KZCommand(dst).GetDataRowOfResourceMaster(new UPString("WORKER")));
+			Assert.False(KZCommand.DOCSCopyActivityBars(dst, dst.GetRootNode(TREEID.RESOURCE), -1, 0, false, doc, TREEID.WBS,
+				new List<ActivityBar> { dig }, null, false));
+
+			// 未分類へのコピー (マイルストーンは平たく)
+			KZCommand.COPY_DSTINFO[] dstInfo = new KZCommand.COPY_DSTINFO[8];
+			for (int i = 0; i < 8; i++)
+			{
+				dstInfo[i].idTreeID = (TREEID)i;
+				dstInfo[i].iPasteMode_0Merge_1Insert_2Unsorted_3Flat = 2;
+				dstInfo[i].iIndex = -1;
+			}
+			dstInfo[(int)TREEID.ID_MS].iPasteMode_0Merge_1Insert_2Unsorted_3Flat = 3;
+			Assert.True(KZCommand.DOCSCopyActivityBarsEx(dst, dstInfo, doc, new[] { milestone, dig }, null, false));
+			Assert.Equal(5, dst.ActivityBars.Count);
+			Assert.True(dst.ActivityBars.Find(b => b.S_DES == "完了").IsMilestone());
+			Assert.Same(dstRoot.LastNode, dst.ActivityBars.FindLast(b => b.S_DES == "掘削").GetTreeNode(TREEID.WBS).Parent);
+
+			// カレンダ
+			KZCommand.DOCSMergeCalendar(dst, doc, null, true);
+			Assert.Empty(dst.KZDataSet.Tables["A_WPN"].Rows);
+			KZCommand.DOCSMergeCalendar(dst, doc, null, false);
+			Assert.Equal(2, dst.KZDataSet.Tables["A_WPN"].Rows.Count);
+
+			KZDocument loaded = SaveAndLoad(dst);
+			Assert.Equal(5, loaded.ActivityBars.Count);
+			Assert.Single(loaded.Constraints);
+			Assert.Equal(new[] { "掘削", "配筋", "打設" }, Names(loaded.GetRootNode(TREEID.WBS).Nodes[0]));
+			Assert.Equal(2, loaded.KZDataSet.Tables["A_WPN"].Rows.Count);
+		}
+
+		[Fact]
+		public void CopyingAViewAndLoweringATree()
+		{
+			Assert.False(cmd.DOCSCopyView(TREEID.WBS, TREEID.RESOURCE, true));
+			Assert.True(cmd.DOCSCopyView(TREEID.WBS, TREEID.ID_2, false));
+			TreeNode view2 = doc.GetRootNode(TREEID.ID_2);
+			Assert.Equal("基礎工事", ((NodeTag)view2.Nodes[0].Tag).S_DES);
+			Assert.Same(view2.Nodes[0].Nodes[1], rebar.GetTreeNode(TREEID.ID_2));
+
+			Assert.Throws<KZCommandException>(() => cmd.DOCSLowerTree(TREEID.RESOURCE, 1, true, true));
+			Assert.Throws<KZCommandException>(() => cmd.DOCSLowerTree(TREEID.WBS, 0, true, true));
+			TreeNode top = cmd.DOCSLowerTree(TREEID.WBS, 1, true, true);
+			TreeNode root = doc.GetRootNode(TREEID.WBS);
+			Assert.Equal(2, root.Nodes.Count);
+			Assert.Same(top, root.Nodes[0]);
+			Assert.Same(group, top.Nodes[0]);
+			Assert.Same(top, rebar.GetTreeNode(TREEID.WBS).Parent.Parent);
+
+			KZDocument loaded = SaveAndLoad(doc);
+			Assert.Equal(3, loaded.GetRootNode(TREEID.WBS).Nodes[0].Nodes[0].Nodes.Count);
+			Assert.Equal(3, loaded.GetRootNode(TREEID.ID_2).Nodes[0].Nodes.Count);
 		}
 	}
 }

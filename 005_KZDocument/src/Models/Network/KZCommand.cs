@@ -2087,10 +2087,10 @@ namespace Kouteizu.NetworkCommand
 					else
 					{ // 2. Move to a sorted group
 						NodeTag tag = (NodeTag)nodeDestination.Parent.Tag;
-						InsertResourceBar(activity, -1, tag.S_CODE);
+						ResourceBar resource = InsertResourceBar(activity, -1, tag.S_CODE);
 						_DetachFromTrees(activity);
 
-                        bar.SetTreeNode(eTreeID, nodeDestination);
+                        resource.SetTreeNode(eTreeID, nodeDestination);
 
                         _AttachToTrees(activity);
 					}
