@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Windows.Forms;
 using AppExcelBarchart;
+using Kouteizu.Commands;
+using Kouteizu.Network;
 using Kouteizu.IO;
 using Kouteizu.NetworkCommand;
 using Xunit;
@@ -115,6 +118,30 @@ namespace Kouteizu.Tests
 		}
 
 		[Fact]
+		public void RowsAreTheNodesWithBarsInThePeriodAndTheirGroups()
+		{
+			KZDocument doc = MakeSample.Program.CreateSample();
+			TreeNode group = doc.GetRootNode(TREEID.WBS).Nodes[0];
+			DateTime start = MakeSample.Program.Start;
+			Assert.Equal(new[] { group, group.Nodes[1] }, Rows(doc, TREEID.WBS, start.AddDays(6), start.AddDays(7)));
+			// 期間の始まりに終わるバー (掘削) は入らない
+			Assert.Equal(new[] { group, group.Nodes[1], group.Nodes[2] }, Rows(doc, TREEID.WBS, start.AddDays(4), start.AddDays(11)));
+			Assert.Equal(new[] { doc.GetRootNode(TREEID.SW).Nodes[0] }, Rows(doc, TREEID.SW, start, start.AddDays(30)));
+			((NodeTag)group.Tag).S_STATUS |= (uint)NODESTATUS.WBSINFO_HIDE_IN_BARCHART;
+			Assert.Equal(new[] { group.Nodes[1] }, Rows(doc, TREEID.WBS, start.AddDays(6), start.AddDays(7)));
+			Assert.Empty(Rows(doc, TREEID.WBS, start.AddDays(30), start.AddDays(31)));
+		}
+
+		static List<TreeNode> Rows(KZDocument doc, TREEID tree, DateTime from, DateTime to)
+		{
+			TreeNodeIterator iter = new TreeNodeIterator(doc, tree, from, to);
+			List<TreeNode> rows = new List<TreeNode>();
+			for (TreeNode node = iter.First(); node != null; node = iter.Next())
+				rows.Add(node);
+			return rows;
+		}
+
+		[Fact]
 		public void SettingsAreKeptAndUsedByTheNextBarchart()
 		{
 			using (TestView view = new TestView())
@@ -134,7 +161,7 @@ namespace Kouteizu.Tests
 		}
 
 		[Fact]
-		public void APeriodWithNoBarGivesAMessage()
+		public void ABarchartThatCannotBeDrawnGivesAMessage()
 		{
 			using (TestView view = new TestView())
 			{
@@ -142,6 +169,12 @@ namespace Kouteizu.Tests
 				view.dtpFrom.Value = new DateTime(2030, 1, 1);
 				Assert.Equal("", view.Create());
 				Assert.Contains("描画可能なバーが存在しません", Assert.Single(view.Errors));
+
+				// 列が多すぎると、作りかけのブックを閉じる
+				view.dtpFrom.Value = MakeSample.Program.Start;
+				view.numDays.Value = 20000;
+				Assert.Equal("", view.Create());
+				Assert.Contains("Excelで表示可能な列数を超えています", view.Errors[1]);
 			}
 		}
 	}

@@ -45,6 +45,7 @@ namespace Kouteizu.Tests
 			Assert.Equal(3, group.Nodes.Count);
 			Assert.Same(group.Nodes[1], a2.GetTreeNode(TREEID.WBS));
 			Assert.Same(doc, a2.Document);
+			Assert.StartsWith("OBJID_", (string)a2.S_STORED_OBJID);
 		}
 
 		[Theory]

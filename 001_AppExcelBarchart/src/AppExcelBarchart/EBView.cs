@@ -50,7 +50,7 @@ namespace AppExcelBarchart
 			AddRow(1, "開始日", dtpFrom);
 			AddRow(2, "日数", numDays);
 			numDays.Minimum = 1;
-			numDays.Maximum = 16000;
+			numDays.Maximum = 36500;
 			AddRow(3, "1日の幅", numWidth);
 			numWidth.Minimum = 1;
 			numWidth.Maximum = 100;
