@@ -1,7 +1,9 @@
 using System;
 using System.Data;
+using System.Reflection;
+using AppExcelBarchart;
 using KZCalendar;
-using Kouteizu.DataType;
+using Kouteizu.Network;
 using Xunit;
 
 namespace Kouteizu.Tests
@@ -11,37 +13,25 @@ namespace Kouteizu.Tests
 		const long Day = TimeSpan.TicksPerDay;
 		static readonly DateTime Monday = new DateTime(2024, 4, 1);
 
-		/// <summary>GanttChart.CreateCalendar と同じく A_WPNDEF / A_WPN の行からカレンダーを作る。</summary>
-		static CSingleCalendar FromRows(DataSet ds)
+		/// <summary>バーチャートと同じく、GanttChart の CreateCalendar で A_WPNDEF / A_WPN の行からカレンダーを作る。</summary>
+		static CSingleCalendar FromRows(KZDocument doc)
 		{
-			CSingleCalendar calendars = new CSingleCalendar();
-			calendars.Initialize();
-			foreach (DataRow row in ds.Tables["A_WPNDEF"].Rows)
-				calendars.Creation_SetDescription((int)KZConvert.To(typeof(int), row["WNUM"]), (string)KZConvert.To(typeof(string), row["WDES"]));
-			foreach (DataRow row in ds.Tables["A_WPN"].Rows)
-				calendars.Creation_AddRecord(
-					(int)KZConvert.To(typeof(int), row["WNUM"]),
-					(DateTime)KZConvert.To(typeof(DateTime), row["dateFrom"]),
-					(DateTime)KZConvert.To(typeof(DateTime), row["dateUntil"]),
-					(string)KZConvert.To(typeof(string), row["timeFrom"]),
-					(string)KZConvert.To(typeof(string), row["timeUntil"]),
-					(string)KZConvert.To(typeof(string), row["szDayOfWeek"]),
-					(string)KZConvert.To(typeof(string), row["szType"]));
-			calendars.Creation_Complete();
-			return calendars;
+			MethodInfo create = typeof(INTERNAL_CONDITION).GetMethod("CreateCalendar", BindingFlags.NonPublic | BindingFlags.Static);
+			return (CSingleCalendar)create.Invoke(null, new object[] { doc });
 		}
 
 		[Fact]
 		public void WeekendsAndAHolidayAreNotWorkingTime()
 		{
-			DataSet ds = Kouteizu.KZDataSet.KZDataSet.Create("cal");
+			KZDocument doc = new KZDocument();
+			DataSet ds = doc.KZDataSet;
 			ds.Tables["A_WPNDEF"].Rows.Add(1, "標準");
 			DateTime until = Monday.AddMonths(1);
 			ds.Tables["A_WPN"].Rows.Add(1, Monday, until, null, null, "SUN", "HOL");
 			ds.Tables["A_WPN"].Rows.Add(1, Monday, until, null, null, "SAT", "HOL");
 			ds.Tables["A_WPN"].Rows.Add(1, Monday, until, "12:00", "13:00", null, "REST");
 			ds.Tables["A_WPN"].Rows.Add(1, Monday.AddDays(9), Monday.AddDays(9), null, null, null, "HOL");
-			COneCalendar cal = FromRows(ds).GetOneCalendar(1);
+			COneCalendar cal = FromRows(doc).GetOneCalendar(1);
 
 			// 月曜 0:00 から翌週の月曜 0:00 まで: 5 日 × 23 時間
 			Assert.Equal(5 * 23 * TimeSpan.TicksPerHour, cal.TimeMinusTime(Monday.AddDays(7).Ticks, Monday.Ticks));
@@ -52,7 +42,7 @@ namespace Kouteizu.Tests
 			// 翌週火曜の終わりから 1 日分 (23 時間) は、水曜の祝日を越えて木曜の終わり
 			Assert.Equal(Monday.AddDays(11).Ticks, cal.TimePlusDuration(Monday.AddDays(9).Ticks, 23 * TimeSpan.TicksPerHour, false));
 			// 番号のないカレンダーは休みなし
-			Assert.Equal(7 * Day, FromRows(ds).GetOneCalendar(2).TimeMinusTime(Monday.AddDays(7).Ticks, Monday.Ticks));
+			Assert.Equal(7 * Day, FromRows(doc).GetOneCalendar(2).TimeMinusTime(Monday.AddDays(7).Ticks, Monday.Ticks));
 		}
 	}
 }
