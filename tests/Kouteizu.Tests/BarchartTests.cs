@@ -44,7 +44,7 @@ namespace Kouteizu.Tests
 		}
 	}
 
-	[Collection("EBView")]
+	[Collection("Console and XDG_CONFIG_HOME")]
 	public class BarchartTests : IDisposable
 	{
 		readonly string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Kouteizu.Tests
 {
+	[Collection("Console and XDG_CONFIG_HOME")]
 	public class ExcelHelperTests
 	{
 		[Fact]

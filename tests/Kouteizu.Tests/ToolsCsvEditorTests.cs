@@ -34,7 +34,7 @@ namespace Kouteizu.Tests
 		}
 	}
 
-	[Collection("EBView")]
+	[Collection("Console and XDG_CONFIG_HOME")]
 	public class ToolsCsvEditorTests : IDisposable
 	{
 		static readonly Encoding ShiftJis = Encoding.GetEncoding(932);
