@@ -302,9 +302,29 @@ namespace Kouteizu.Tests
 			Assert.Same(group, top.Nodes[0]);
 			Assert.Same(top, rebar.GetTreeNode(TREEID.WBS).Parent.Parent);
 
+			// 6番目の配置ツリーも他と同じく作業を一度ずつ持つ
+			cmd.MoveBar(dig, cmd.InsertNode(group, -1, false));
+			Assert.True(cmd.RemoveNode(pour.GetTreeNode(TREEID.WBS), false));
+			Assert.True(cmd.DOCSCopyView(TREEID.WBS, TREEID.ID_6, false));
+			Assert.Equal(new[] { "掘削", "配筋" }, BarNames(doc.GetRootNode(TREEID.ID_6)));
+
 			KZDocument loaded = SaveAndLoad(doc);
 			Assert.Equal(3, loaded.GetRootNode(TREEID.WBS).Nodes[0].Nodes[0].Nodes.Count);
 			Assert.Equal(3, loaded.GetRootNode(TREEID.ID_2).Nodes[0].Nodes.Count);
+			Assert.Equal(new[] { "掘削", "配筋" }, BarNames(loaded.GetRootNode(TREEID.ID_6)));
+		}
+
+		static List<string> BarNames(TreeNode parent)
+		{
+			List<string> names = new List<string>();
+			foreach (TreeNode node in parent.Nodes)
+			{
+				foreach (AbstractBar bar in ((NodeTag)node.Tag).AbstractBars)
+					names.Add(bar.GetActivityBar().S_DES);
+				names.AddRange(BarNames(node));
+			}
+			names.Sort();
+			return names;
 		}
 	}
 }

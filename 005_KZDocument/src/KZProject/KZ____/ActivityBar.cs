@@ -237,11 +237,6 @@ namespace Kouteizu.Network
                     }
                     return(m_TreeNodes[(int)eTreeID]);
                 }
-                else if ( eTreeID == TREEID.ID_6 )
-                {
-                    m_TreeNodes[(int)TREEID.ID_6] = null;
-                    return(m_TreeNodes[(int)TREEID.ID_6]);
-                }
                 else if ( eTreeID == TREEID.ID_MS )
                 {
                     m_TreeNodes[(int)TREEID.ID_MS] = null;
