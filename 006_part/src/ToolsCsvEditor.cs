@@ -154,8 +154,6 @@ namespace ToolsCsvEditor
 				return null;
 
 			string dirHome = obj.ToString();
-			if ( !dirHome.EndsWith( @"\" ) )
-				dirHome += @"\";
 
 			return GetFilePath( dirHome );
 		}
@@ -166,14 +164,14 @@ namespace ToolsCsvEditor
 		/// </summary>
 		private static string GetFilePath( string dirHome )
 		{
-			if ( File.Exists( dirHome + @"localdata\always\option\TOOLS.csv" ) )
-				return dirHome + @"localdata\always\option";
+			if ( File.Exists( Path.Combine( dirHome, "localdata", "always", "option", "Tools.csv" ) ) )
+				return Path.Combine( dirHome, "localdata", "always", "option" );
 
-			if ( File.Exists( dirHome + @"localdata\ifnew\option\TOOLS.csv" ) )
-				return dirHome + @"localdata\ifnew\option";
+			if ( File.Exists( Path.Combine( dirHome, "localdata", "ifnew", "option", "Tools.csv" ) ) )
+				return Path.Combine( dirHome, "localdata", "ifnew", "option" );
 
-			if ( File.Exists( dirHome + @"localdata\ifnone\option\TOOLS.csv" ) )
-				return dirHome + @"localdata\ifnone\option";
+			if ( File.Exists( Path.Combine( dirHome, "localdata", "ifnone", "option", "Tools.csv" ) ) )
+				return Path.Combine( dirHome, "localdata", "ifnone", "option" );
 
 			return null;
 		}

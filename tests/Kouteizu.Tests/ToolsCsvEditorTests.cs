@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using ToolsCsvEditor;
 using Xunit;
@@ -145,6 +146,20 @@ namespace Kouteizu.Tests
 			{
 				Assert.Equal(new[] { "電卓", "----------", "シェル", "メモ帳" }, Names(form.Node(1)));
 				Assert.Equal(new[] { "-c", "\"echo 1\"" }, form.Node(1, 2).Parameters);
+			}
+		}
+
+		[Fact]
+		public void ProbesTheInstallationFolders()
+		{
+			MethodInfo probe = typeof(ToolsCsvHelper).GetMethod("GetFilePath", BindingFlags.NonPublic | BindingFlags.Static);
+			Assert.Null(probe.Invoke(null, new object[] { dir }));
+			foreach (string place in new[] { "ifnone", "ifnew", "always" })
+			{
+				string folder = Path.Combine(dir, "localdata", place, "option");
+				Directory.CreateDirectory(folder);
+				File.WriteAllText(Path.Combine(folder, "Tools.csv"), "");
+				Assert.Equal(folder, probe.Invoke(null, new object[] { dir }));
 			}
 		}
 
