@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using AppExcelBarchart;
 using Kouteizu.Commands;
@@ -149,9 +151,18 @@ namespace Kouteizu.Tests
 				AppSettingsAccess appSettings = (AppSettingsAccess)view.gridSettings.SelectedObject;
 				appSettings.ActivityBarInsideColor = Color.FromArgb(0x12, 0x34, 0x56);
 				appSettings.OutDates = 21;
+				AppSettingsAccess defaults = new AppSettingsAccess();
+				Assert.False(defaults.Equals(appSettings));
+				defaults.Copy(appSettings);
+				Assert.True(defaults.Equals(appSettings));
 				view.Show();
 				view.Close();
 			}
+			// 設定ファイルの中のコメントや知らない要素は読み飛ばす
+			string path = AppSettings.GetSettingsFilePath(false);
+			File.WriteAllText(path, File.ReadAllText(path).Replace("<Settings>", "<Settings><!-- 外観 --><Unknown>1</Unknown>"));
+			MethodInfo load = typeof(EBView).GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Static);
+			Assert.True(Task.Run(() => load.Invoke(null, null)).Wait(10000));
 			using (TestView view = new TestView())
 			{
 				Assert.Equal(21, view.numDays.Value);

@@ -173,16 +173,16 @@ namespace AppExcelBarchart
 
 		public bool Equals(AppSettingsAccess other)
 		{
-			if( XmlRecode[ (int)ElementIndex.Font ]						!= other.XmlRecode[ (int)ElementIndex.Font ] )						return false;
-			if( XmlRecode[ (int)ElementIndex.ActivityBarBorderColor ]	!= other.XmlRecode[ (int)ElementIndex.ActivityBarBorderColor ] )	return false;
-			if( XmlRecode[ (int)ElementIndex.ActivityBarInsideColor ]	!= other.XmlRecode[ (int)ElementIndex.ActivityBarInsideColor ] )	return false;
-			if( XmlRecode[ (int)ElementIndex.CompleteBarBorderColor ]	!= other.XmlRecode[ (int)ElementIndex.CompleteBarBorderColor ] )	return false;
-			if( XmlRecode[ (int)ElementIndex.CompleteBarInsideColor ]	!= other.XmlRecode[ (int)ElementIndex.CompleteBarInsideColor ] )	return false;
-			if( XmlRecode[ (int)ElementIndex.HolidayBarBorderColor ]	!= other.XmlRecode[ (int)ElementIndex.HolidayBarBorderColor ] )		return false;
-			if( XmlRecode[ (int)ElementIndex.CompleteMilestoneInsideColor ]	!= other.XmlRecode[ (int)ElementIndex.CompleteMilestoneInsideColor ] )	return false;
-			if( XmlRecode[ (int)ElementIndex.OneDayWidth ]				!= other.XmlRecode[ (int)ElementIndex.OneDayWidth ] )				return false;
-			if( XmlRecode[ (int)ElementIndex.BarLayout ]				!= other.XmlRecode[ (int)ElementIndex.BarLayout ] )					return false;
-			if( XmlRecode[ (int)ElementIndex.OutDates ]				    != other.XmlRecode[ (int)ElementIndex.OutDates ] )				    return false;
+			if( fontName != other.fontName )						return false;
+			if( activityBarBorderColor != other.activityBarBorderColor )	return false;
+			if( activityBarInsideColor != other.activityBarInsideColor )	return false;
+			if( completeBarBorderColor != other.completeBarBorderColor )	return false;
+			if( completeBarInsideColor != other.completeBarInsideColor )	return false;
+			if( holidayBarBorderColor != other.holidayBarBorderColor )		return false;
+			if( completeMilestoneInsideColor != other.completeMilestoneInsideColor )	return false;
+			if( oneDayWidth != other.oneDayWidth )				return false;
+			if( barLayout != other.barLayout )					return false;
+			if( outDates != other.outDates )				    return false;
 
 			return true;
 		}
@@ -229,54 +229,59 @@ namespace AppExcelBarchart
 							fontName = str;
 						}
 
-						if( name == ElementIndex.ActivityBarBorderColor.ToString().ToUpper() )
+						else if( name == ElementIndex.ActivityBarBorderColor.ToString().ToUpper() )
 						{
 							//  作業バーの枠線色
 							activityBarBorderColor = reader.ReadElementContentAsInt();
 						}
 
-						if( name == ElementIndex.ActivityBarInsideColor.ToString().ToUpper() )
+						else if( name == ElementIndex.ActivityBarInsideColor.ToString().ToUpper() )
 						{
 							//  作業バーの塗りつぶし色
 							activityBarInsideColor = reader.ReadElementContentAsInt();
 						}
 
-						if( name == ElementIndex.CompleteBarBorderColor.ToString().ToUpper() )
+						else if( name == ElementIndex.CompleteBarBorderColor.ToString().ToUpper() )
 						{
 							//  進捗バーの枠線色
 							completeBarBorderColor = reader.ReadElementContentAsInt();
 						}
-						if( name == ElementIndex.CompleteBarInsideColor.ToString().ToUpper() )
+						else if( name == ElementIndex.CompleteBarInsideColor.ToString().ToUpper() )
 						{
 							//  進捗バーの塗りつぶし色
 							completeBarInsideColor = reader.ReadElementContentAsInt();
 						}
-						if( name == ElementIndex.HolidayBarBorderColor.ToString().ToUpper() )
+						else if( name == ElementIndex.HolidayBarBorderColor.ToString().ToUpper() )
 						{
 							//  休日バーの枠線色
 							holidayBarBorderColor = reader.ReadElementContentAsInt();
 						}
-						if( name == ElementIndex.CompleteMilestoneInsideColor.ToString().ToUpper() )
+						else if( name == ElementIndex.CompleteMilestoneInsideColor.ToString().ToUpper() )
 						{
 							//  マイルストーンの塗りつぶし色
 							completeMilestoneInsideColor = reader.ReadElementContentAsInt();
 						}
 
-						if( name == ElementIndex.OneDayWidth.ToString().ToUpper() )
+						else if( name == ElementIndex.OneDayWidth.ToString().ToUpper() )
 						{
 							//  作業バーの１日間の幅
 							oneDayWidth = reader.ReadElementContentAsInt();
 						}
-						if( name == ElementIndex.BarLayout.ToString().ToUpper() )
+						else if( name == ElementIndex.BarLayout.ToString().ToUpper() )
 						{
 							//  バーの描画レイアウト
 							barLayout = (byte)reader.ReadElementContentAsInt();
 						}
 
-						if( name == ElementIndex.OutDates.ToString().ToUpper() )
+						else if( name == ElementIndex.OutDates.ToString().ToUpper() )
 						{
 							//  開始から終了日付
 							outDates = reader.ReadElementContentAsInt();
+						}
+						else
+						{
+							//  知らない要素、コメント、空白は読み飛ばす
+							reader.Skip();
 						}
 						#endregion --- < 共通設定 > ---
 					} while( reader.EOF == false );
