@@ -296,8 +296,20 @@ namespace ToolsCsvEditor
 			{
 				Shell32.SHGetFileInfo(path, 0, ref info, (uint)Marshal.SizeOf(info), Shell32.SHGFI_ICON | Shell32.SHGFI_SMALLICON);
 			}
+			Image old = picIcon.Image;
 			picIcon.Image = info.hIcon == IntPtr.Zero ? null : Icon.FromHandle(info.hIcon).ToBitmap();
+			if (old != null)
+			{
+				old.Dispose();
+			}
+			if (info.hIcon != IntPtr.Zero)
+			{
+				DestroyIcon(info.hIcon);	// SHGetFileInfo が作ったアイコンは呼び出し側で破棄する
+			}
 		}
+
+		[DllImport("user32.dll")]
+		private static extern bool DestroyIcon(IntPtr hIcon);
 
 		/// <summary> エラーを表示する </summary>
 		protected virtual void ShowError(string message)

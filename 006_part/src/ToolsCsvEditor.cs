@@ -105,7 +105,7 @@ namespace ToolsCsvEditor
 			itemNode.ExitWaiting = this.exitWaiting;
 			itemNode.executePath = this.executePath;
 			itemNode.Text = this.Text;
-			itemNode.parameters = this.parameters;
+			itemNode.parameters = new List<string>(this.parameters);
 			itemNode.tempDirectory = this.tempDirectory;
 			itemNode.type = this.type;
 			itemNode.Target = this.Target;
@@ -182,7 +182,8 @@ namespace ToolsCsvEditor
 		public void LoadToolsCsv()
 		{
 			this.records.Clear();
-			string fileName = Path.Combine(GetToolsCsvFilePath(), "Tools.csv");
+			string filePath = GetToolsCsvFilePath();
+			string fileName = filePath == null ? null : Path.Combine(filePath, "Tools.csv");
 			if( !File.Exists(fileName) ) {
 				return;
 			}

@@ -73,6 +73,9 @@ namespace Kouteizu.Tests
 				Assert.Equal("/tmp", notepad.TempDirectory);
 				Assert.True(notepad.AutoExport && notepad.AutoImport && notepad.ExitWaiting);
 				Assert.Equal(TargetType.Activity, notepad.Target);
+				// 複製の引数は別の一覧
+				notepad.CloneItemNode().Parameters.Add("c.txt");
+				Assert.Equal(new[] { "a.txt", "\"b c\"" }, notepad.Parameters);
 				Assert.Equal(ItemType.Separate, form.Node(1).Type);
 				Assert.Equal(ItemType.Group, form.Node(2).Type);
 				ItemNode calc = form.Node(2, 0);
@@ -160,6 +163,14 @@ namespace Kouteizu.Tests
 				Directory.CreateDirectory(folder);
 				File.WriteAllText(Path.Combine(folder, "Tools.csv"), "");
 				Assert.Equal(folder, probe.Invoke(null, new object[] { dir }));
+			}
+
+			// インストール先が登録されていなければ、一覧は空
+			using (TestEditForm form = new TestEditForm())
+			{
+				form.rdoInstall.Checked = true;
+				Assert.Empty(form.tree.Nodes);
+				Assert.Empty(form.Errors);
 			}
 		}
 
