@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
 using AppExcelBarchart;
@@ -43,6 +44,25 @@ namespace Kouteizu.Tests
 			Assert.Equal(Monday.AddDays(11).Ticks, cal.TimePlusDuration(Monday.AddDays(9).Ticks, 23 * TimeSpan.TicksPerHour, false));
 			// 番号のないカレンダーは休みなし
 			Assert.Equal(7 * Day, FromRows(doc).GetOneCalendar(2).TimeMinusTime(Monday.AddDays(7).Ticks, Monday.Ticks));
+			// 休みのないカレンダーも複製できる
+			Assert.Equal(7 * Day, FromRows(doc).GetOneCalendar(2).DeepCopy().TimeMinusTime(Monday.AddDays(7).Ticks, Monday.Ticks));
+
+			// 毎週の休日は、曜日つきの一つの記録に書き戻す
+			List<COneCalendar.Record> records;
+			cal.CreateRecords(out records);
+			COneCalendar.Record sundays = Assert.Single(records, r => r.dayOfWeek_0SunTo6Sat_Minus1ForEveryday == (int)DayOfWeek.Sunday);
+			Assert.Equal(Monday.AddDays(6), sundays.dateFrom0000);
+			Assert.Equal(Monday.AddDays(27), sundays.dateUntil0000);
+			Assert.Equal(1, sundays.nType_0ForRest_1ForHol_2ForWork);
+		}
+
+		[Fact]
+		public void DayOfWeekCeilingAndEmptyPatterns()
+		{
+			// 曜日への切り上げは、その曜日の 0:00 を過ぎていれば翌週になる
+			Assert.Equal(Monday.AddDays(7).Ticks, CalConvert.CeilDayOfWeek(Monday.AddHours(9).Ticks, (int)DayOfWeek.Monday));
+			// 作りかけのパターンもハッシュを持つ
+			Assert.Equal(new C1DayPattern().GetHashCode(), new C1DayPattern().GetHashCode());
 		}
 	}
 }

@@ -91,6 +91,7 @@ namespace KZCalendar
 				return CalConvert.CeilDate( ticks );
 			}
 
+			ticks = CalConvert.CeilDate( ticks );
 			long	count = dayofweek0To6 - CalConvert.DayOfWeek0To6( ticks );
 			for ( ; count < 0 ; count += 7 )
 			{

@@ -734,7 +734,7 @@ namespace KZCalendar
             //for undo command
             COneCalendar cal2 = new COneCalendar();
             cal2.m_nodes = new List<_NODE>();
-            for (int i = 0; i < m_nodes.Count; i++)
+            for (int i = 0; m_nodes != null && i < m_nodes.Count; i++)
             {
                 _NODE copyed = new _NODE();
                 copyed.from0000 = m_nodes[i].from0000;
@@ -746,7 +746,7 @@ namespace KZCalendar
         }
         public void DebugWriteLine()
         {
-            for (int i = 0; i < m_nodes.Count; i++)
+            for (int i = 0; m_nodes != null && i < m_nodes.Count; i++)
             {
                 _NODE node = m_nodes[i];
                 DateTime date = new DateTime(node.from0000);
@@ -871,7 +871,7 @@ namespace KZCalendar
                 }
 
                 int j = i + 7;
-                for (; j < d.Length; j++)
+                for (; j < d.Length; j += 7)
                     if (!Object.ReferenceEquals(d[i], d[j]) || read[j])
                     {
                         j -= 7;

@@ -603,6 +603,10 @@ namespace KZCalendar
         public override int GetHashCode()
         {
             int hashvalue = 0;
+            if (m_nodes == null)
+            {
+                return hashvalue;
+            }
             for (int i = 0; i < m_nodes.Count; i++)
             {
                 hashvalue = (hashvalue << 3) | ((int)m_nodes[i].timeticks);
