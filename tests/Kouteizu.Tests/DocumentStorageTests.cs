@@ -17,6 +17,9 @@ namespace Kouteizu.Tests
 		public DocumentStorageTests() { Directory.CreateDirectory(dir); }
 		public void Dispose() { Directory.Delete(dir, true); }
 
+		// 改行を含む値も一つの値として読み戻す
+		static readonly string Title = "サンプル \"工程\", 1" + Environment.NewLine + "  2行目";
+
 		static KZDocument Reload(StorageIO io, string path)
 		{
 			KZDocument doc = new KZDocument();
@@ -26,7 +29,7 @@ namespace Kouteizu.Tests
 
 		static void AssertSameAsSample(KZDocument doc)
 		{
-			Assert.Equal("サンプル \"工程\", 1", doc.GetProjectTitle());
+			Assert.Equal(Title, doc.GetProjectTitle());
 			Assert.Equal(4, doc.ActivityBars.Count);
 			ActivityBar a1 = doc.ActivityBars.Find(b => b.S_DES == "掘削");
 			ActivityBar a2 = doc.ActivityBars.Find(b => b.S_DES == "配筋");
@@ -55,7 +58,7 @@ namespace Kouteizu.Tests
 		public void SaveAndLoadKeepsTheDocument(string format)
 		{
 			KZDocument doc = MakeSample.Program.CreateSample();
-			doc.KZDataSet.Tables["A_ODOC"].Rows[0]["PROTTL_TITLE"] = "サンプル \"工程\", 1";
+			doc.KZDataSet.Tables["A_ODOC"].Rows[0]["PROTTL_TITLE"] = Title;
 			KZCommand cmd = new KZCommand(doc);
 			Encoding sjis = Encoding.GetEncoding(932);
 			StorageIO io = format == "kzd" ? new StorageIOKzd(sjis) : format == "csv" ? (StorageIO)new StorageIOCsv(sjis) : new StorageIOXml(sjis);
@@ -63,7 +66,7 @@ namespace Kouteizu.Tests
 			cmd.SaveDocument(io, path);
 			if (format == "csv")
 			{
-				Assert.Contains("\"サンプル \"\"工程\"\", 1\"", File.ReadAllText(Path.Combine(dir, "A_ODOC.csv"), sjis));
+				Assert.Contains("\"サンプル \"\"工程\"\", 1" + Environment.NewLine + "  2行目\"", File.ReadAllText(Path.Combine(dir, "A_ODOC.csv"), sjis));
 			}
 
 			AssertSameAsSample(Reload(io, path));

@@ -78,7 +78,12 @@ namespace Kouteizu.IO
             //一行づつ読み込む
             using (StreamReader sr = new StreamReader(filename, encoding)) {
                 while (sr.Peek() != -1) {
-                    string line = sr.ReadLine().Trim();
+                    string line = sr.ReadLine();
+                    //ダブルコーテーションが閉じていなければ、改行を含む値なので次の行をつなぐ
+                    while (line.Split('"').Length % 2 == 0 && sr.Peek() != -1) {
+                        line += Environment.NewLine + sr.ReadLine();
+                    }
+                    line = line.Trim();
                     int n = 0;
                     DataRow newRow = table.NewRow();
                     for (int c = 0; c < table.Columns.Count; c++) {
