@@ -117,6 +117,12 @@ namespace Kouteizu.Tests
 			Assert.Same(resources.LastNode, rebar.GetTreeNode(TREEID.RESOURCE).Parent);
 			Assert.Throws<KZCommandException>(() => cmd.InsertResourceBar(rebar, -1, new UPString("NONE")));
 
+			// 未設定のグループの中で動かしても、資源は付かない
+			TreeNode unsortedSpot = cmd.InsertNode(resources.LastNode, -1, false);
+			cmd.MoveBar(rebar, unsortedSpot);
+			Assert.Same(unsortedSpot, rebar.GetTreeNode(TREEID.RESOURCE));
+			Assert.Empty(rebar.ResourceBars);
+
 			// 作業を資源のグループへ動かすと、その資源が付く
 			cmd.MoveBar(rebar, resources.Nodes[1].Nodes[0]);
 			Assert.Equal("WORKER", (string)Assert.Single(rebar.ResourceBars).S_RES_CODE);

@@ -73,6 +73,15 @@ namespace Kouteizu.Tests
 		}
 
 		[Fact]
+		public void EmptyAndUnsignedValues()
+		{
+			Assert.True((new KZInt32() % new KZInt32()).IsEmpty());
+			KZUInt32 count;
+			KZConvert.To(out count, "42");
+			Assert.Equal(42u, count.ConvToValueOfDataTable());
+		}
+
+		[Fact]
 		public void BrokenStorageGivesStorageIOException()
 		{
 			string empty = Path.Combine(dir, "empty.kzd");

@@ -359,7 +359,14 @@ namespace Kouteizu.DataType
 
         public static KZInt32 operator %(KZInt32 a, KZInt32 b)
         {
-            return new KZInt32(a.Value % b.Value);
+            if (a.IsEmpty() == true && b.IsEmpty() == true)
+            {
+                return new KZInt32();
+            }
+            else
+            {
+                return new KZInt32(a.Value % b.Value);
+            }
         }
 
 

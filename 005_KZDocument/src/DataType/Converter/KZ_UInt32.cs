@@ -18,6 +18,25 @@ namespace Kouteizu.DataType
 
 
         /////////////////////////////////////////////////////////////
+        #region Constructor/Destructor
+        public KZUInt32(String szString)
+        {
+            String tmp = szString.Trim();
+            if (tmp.Length == 0)
+            {
+                this.m_bValid = false;
+                this.m_value = 0;
+            }
+            else
+            {
+                this.m_bValid = true;
+                this.m_value = (uint)Convert.ChangeType(tmp, typeof(uint));
+            }
+        }
+        #endregion
+
+
+        /////////////////////////////////////////////////////////////
         #region Methods
 
         public object ConvToValueOfDataTable()

@@ -116,6 +116,10 @@ namespace Kouteizu.DataType
 				{
 					return new KZInt32(objSource.ToString());
 				}
+				else if (typeTo == typeof(KZUInt32))
+				{
+					return new KZUInt32(objSource.ToString());
+				}
 				else if (typeTo == typeof(KZDouble))
 				{
 					return new KZDouble(objSource.ToString());

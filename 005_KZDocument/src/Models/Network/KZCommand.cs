@@ -2075,7 +2075,7 @@ namespace Kouteizu.NetworkCommand
 						throw new KZCommandException("MoveBar : Resource bar can not move to a group node.");
 					}
 				    // 1. Move To an unsorted group
-					if (IsUnsortedGroupNode(nodeDestination, false))
+					if (IsUnsortedGroupNode(nodeDestination, true))
 					{
                         _DetachFromTrees(activity);
 
