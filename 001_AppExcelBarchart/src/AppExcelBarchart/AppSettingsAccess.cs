@@ -12,7 +12,7 @@ namespace AppExcelBarchart
 	{
 		#region ----------- データモデル -----------
 
-		public object[] XmlRecode;
+		public object[] XmlRecord;
 
 		private string fontName;
 		private int activityBarBorderColor;
@@ -128,7 +128,7 @@ namespace AppExcelBarchart
 		/// </summary>
 		public AppSettingsAccess()
 		{
-			XmlRecode = new object[ Enum.GetValues(Type.GetType("AppExcelBarchart.ElementIndex")).Length ];
+			XmlRecord = new object[ Enum.GetValues(typeof(ElementIndex)).Length ];
 			Clear();
 		}
 

@@ -92,28 +92,28 @@ namespace AppExcelBarchart
 
 		private void DrawBarObject(ActivityBar barA, double ptES, double ptEF, double ptAreaLeft, double ptAreaRight, double ptDesBox_Top, double ptLine_CenterY)
 		{
-			List<ShapeObject> array = new List<ShapeObject>();
+			List<ShapeObject> shapes = new List<ShapeObject>();
 
 			if (IsMilestoneTypeLayout(barA)) 
 			{
-				CreateMilestoneType(barA, ptES, ptEF, ptDesBox_Top, ptLine_CenterY, array);
+				CreateMilestoneType(barA, ptES, ptEF, ptDesBox_Top, ptLine_CenterY, shapes);
 			}
 			else if (icond.Barlayout == default(BarLayout)) 
 			{
-				CreateBarType1(barA, ptES, ptEF, ptAreaLeft, ptAreaRight, ptDesBox_Top, ptLine_CenterY, array);
+				CreateBarType1(barA, ptES, ptEF, ptAreaLeft, ptAreaRight, ptDesBox_Top, ptLine_CenterY, shapes);
 			}
 			else if (icond.Barlayout == BarLayout.LatestPlanAndProgress) 
 			{
-				CreateBarType2(barA, ptES, ptEF, ptAreaLeft, ptAreaRight, ptDesBox_Top, ptLine_CenterY, array);
+				CreateBarType2(barA, ptES, ptEF, ptAreaLeft, ptAreaRight, ptDesBox_Top, ptLine_CenterY, shapes);
 			}
 			else 
 			{
-				CreateBarType3(barA, ptES, ptEF, ptAreaLeft, ptAreaRight, ptDesBox_Top, ptLine_CenterY, array);
+				CreateBarType3(barA, ptES, ptEF, ptAreaLeft, ptAreaRight, ptDesBox_Top, ptLine_CenterY, shapes);
 			}
-			MakeSuperGroup(array);
+			MakeSuperGroup(shapes);
 		}
 
-		private void CreateMilestoneType(ActivityBar barA, double ptES, double ptEF, double ptDesBox_Top, double ptLine_CenterY, ICollection<ShapeObject> array)
+		private void CreateMilestoneType(ActivityBar barA, double ptES, double ptEF, double ptDesBox_Top, double ptLine_CenterY, ICollection<ShapeObject> shapes)
 		{
 			double ptLeft = (ptES + ptEF - icond._BarchartArea_ptBarHeight) / 2.0d;
 			double ptRight = ptLeft + icond._BarchartArea_ptBarHeight;
@@ -128,23 +128,23 @@ namespace AppExcelBarchart
 			{
 				AddHorizontalText(barA, (ptES + ptEF) / 2.0d, ptDesBox_Top, barA.S_DES);
 			}
-			AddLRSymbol(array, barA, (ptES + ptEF - icond._BarchartArea_ptBarHeight) / 2.0d, ptLine_CenterY - icond._BarchartArea_ptBarHeight / 2.0d, icond._BarchartArea_ptBarHeight, icond._BarchartArea_ptBarHeight);
+			AddLRSymbol(shapes, barA, (ptES + ptEF - icond._BarchartArea_ptBarHeight) / 2.0d, ptLine_CenterY - icond._BarchartArea_ptBarHeight / 2.0d, icond._BarchartArea_ptBarHeight, icond._BarchartArea_ptBarHeight);
 		}
 
-		private void CreateBarType1(ActivityBar barA, double ptES, double ptEF, double ptAreaLeft, double ptAreaRight, double ptDesBox_Top, double ptLine_CenterY, ICollection<ShapeObject> array)
+		private void CreateBarType1(ActivityBar barA, double ptES, double ptEF, double ptAreaLeft, double ptAreaRight, double ptDesBox_Top, double ptLine_CenterY, ICollection<ShapeObject> shapes)
 		{
-			double temp1 = (Math.Max(ptAreaLeft, ptES) + Math.Min(ptEF, ptAreaRight)) / 2.0d;
-			AddHorizontalText(barA, temp1, ptDesBox_Top, barA.S_DES);
+			double ptCenter_X = (Math.Max(ptAreaLeft, ptES) + Math.Min(ptEF, ptAreaRight)) / 2.0d;
+			AddHorizontalText(barA, ptCenter_X, ptDesBox_Top, barA.S_DES);
 
-			AddCenterSymbol(array, barA, ptES, ptEF, ptLine_CenterY);
-			AddLRSymbol(array, barA, ptES - icond._BarchartArea_ptBarHeight / 2.0d, ptLine_CenterY - icond._BarchartArea_ptBarHeight / 2.0d, icond._BarchartArea_ptBarHeight, icond._BarchartArea_ptBarHeight);
-			AddLRSymbol(array, barA, ptEF - icond._BarchartArea_ptBarHeight / 2.0d, ptLine_CenterY - icond._BarchartArea_ptBarHeight / 2.0d, icond._BarchartArea_ptBarHeight, icond._BarchartArea_ptBarHeight);
+			AddCenterSymbol(shapes, barA, ptES, ptEF, ptLine_CenterY);
+			AddLRSymbol(shapes, barA, ptES - icond._BarchartArea_ptBarHeight / 2.0d, ptLine_CenterY - icond._BarchartArea_ptBarHeight / 2.0d, icond._BarchartArea_ptBarHeight, icond._BarchartArea_ptBarHeight);
+			AddLRSymbol(shapes, barA, ptEF - icond._BarchartArea_ptBarHeight / 2.0d, ptLine_CenterY - icond._BarchartArea_ptBarHeight / 2.0d, icond._BarchartArea_ptBarHeight, icond._BarchartArea_ptBarHeight);
 		}
 
-		private void CreateBarType2(ActivityBar barA, double ptES, double ptEF, double ptAreaLeft, double ptAreaRight, double ptDesBox_Top, double ptLine_CenterY, ICollection<ShapeObject> array)
+		private void CreateBarType2(ActivityBar barA, double ptES, double ptEF, double ptAreaLeft, double ptAreaRight, double ptDesBox_Top, double ptLine_CenterY, ICollection<ShapeObject> shapes)
 		{
-			double temp1 = (Math.Max(ptAreaLeft, ptES) + Math.Min(ptEF, ptAreaRight)) / 2.0d;
-			AddHorizontalText(barA, temp1, ptDesBox_Top, barA.S_DES);
+			double ptCenter_X = (Math.Max(ptAreaLeft, ptES) + Math.Min(ptEF, ptAreaRight)) / 2.0d;
+			AddHorizontalText(barA, ptCenter_X, ptDesBox_Top, barA.S_DES);
 
 			DateTime detDateTime = FindSplitPoint(barA, icond); 
 			double ptSplitPoint = icond.DateTimeToPt(detDateTime);
@@ -152,15 +152,15 @@ namespace AppExcelBarchart
 			double ptBottom = ptLine_CenterY + icond._BarchartArea_ptBarHeight / 2.0d;
 
 			if (ptSplitPoint != ptES)
-				AddRectangleBar(array, barA, ptES, ptTop, ptSplitPoint, ptBottom, true, false);
+				AddRectangleBar(shapes, barA, ptES, ptTop, ptSplitPoint, ptBottom, true, false);
 			if (ptSplitPoint != ptEF)
-				AddRectangleBar(array, barA, ptSplitPoint, ptTop, ptEF, ptBottom, false, false);
+				AddRectangleBar(shapes, barA, ptSplitPoint, ptTop, ptEF, ptBottom, false, false);
 		}
 
-		private void CreateBarType3(ActivityBar barA, double ptES, double ptEF, double ptAreaLeft, double ptAreaRight, double ptDesBox_Top, double ptLine_CenterY, ICollection<ShapeObject> array)
+		private void CreateBarType3(ActivityBar barA, double ptES, double ptEF, double ptAreaLeft, double ptAreaRight, double ptDesBox_Top, double ptLine_CenterY, ICollection<ShapeObject> shapes)
 		{
-			double temp1 = (Math.Max(ptAreaLeft, ptES) + Math.Min(ptEF, ptAreaRight)) / 2.0d;
-			AddHorizontalText(barA, temp1, ptDesBox_Top, barA.S_DES);
+			double ptCenter_X = (Math.Max(ptAreaLeft, ptES) + Math.Min(ptEF, ptAreaRight)) / 2.0d;
+			AddHorizontalText(barA, ptCenter_X, ptDesBox_Top, barA.S_DES);
 
 			if (barA.S_ES[1].Ticks > 0 && barA.S_EF[1].Ticks > 0)
 			{
@@ -169,7 +169,7 @@ namespace AppExcelBarchart
 				double ptBarplan_Right = icond.DateTimeToPt(barA.S_EF[1]);
 				double ptBarplan_Top = ptLine_CenterY - icond._BarchartArea_ptBarHeight / 2.0d;
 				double ptBarplan_Bottom = ptLine_CenterY + icond._BarchartArea_ptBarHeight / 2.0d;
-				AddRectangleBar(array, barA, ptBarplan_Left, ptBarplan_Top, ptBarplan_Right, ptBarplan_Bottom, false, false);
+				AddRectangleBar(shapes, barA, ptBarplan_Left, ptBarplan_Top, ptBarplan_Right, ptBarplan_Bottom, false, false);
 			}
 
 			DateTime detDateTime = FindSplitPoint(barA, icond);	
@@ -179,42 +179,42 @@ namespace AppExcelBarchart
 				// 最新計画
 				double ptBarplan_Top = ptLine_CenterY + icond._BarchartArea_ptBarHeight / 2.0d + icond.PointsPerPixel + icond.PointsPerPixel;
 				double ptBarplan_Bottom = ptBarplan_Top + icond._BarchartArea_ptBarHeight;
-				AddRectangleBar(array, barA, ptES, ptBarplan_Top, ptSplitPoint, ptBarplan_Bottom, true, true);
+				AddRectangleBar(shapes, barA, ptES, ptBarplan_Top, ptSplitPoint, ptBarplan_Bottom, true, true);
 			}
 
 		}
 
-		private void MakeGroup(ICollection<ShapeObject> array, IList<ShapeObject> localArray)
+		private void MakeGroup(ICollection<ShapeObject> shapes, IList<ShapeObject> localShapes)
 		{
 			// グループ化
-			if (localArray.Count > 1) 
+			if (localShapes.Count > 1) 
 			{
-				object[] namearray = new object[localArray.Count];
+				object[] namearray = new object[localShapes.Count];
 				for (int i = 0; i < namearray.Length; i++)
-					namearray[i] = localArray[i].GetName();
+					namearray[i] = localShapes[i].GetName();
 				ShapeObject groupObject = helper.GroupShapes(namearray);
 				groupObject.SetPlacement();
-				array.Add(groupObject);
+				shapes.Add(groupObject);
 			}
-			else if (localArray.Count == 1) 
+			else if (localShapes.Count == 1) 
 			{
 				// １つの場合はグループ化しない
-				array.Add(localArray[0]);
+				shapes.Add(localShapes[0]);
 			}
 		}
 
-		private void MakeSuperGroup(ICollection<ShapeObject> array)
+		private void MakeSuperGroup(ICollection<ShapeObject> shapes)
 		{
 			// グループ化
-			if (array.Count > 1) 
+			if (shapes.Count > 1) 
 			{
-				object[] namearray = new object[array.Count];
+				object[] namearray = new object[shapes.Count];
 
 				// 図形全ての選択状態を解除
 				// 最初の１つの呼び出しのみ選択状態にする。
 				bool first = true;
 				int j = 0;
-				foreach (ShapeObject obj in array) 
+				foreach (ShapeObject obj in shapes) 
 				{
 					obj.SelectObject(first);
 					first = false;
@@ -226,7 +226,7 @@ namespace AppExcelBarchart
 			}
 		}
 
-		private void AddLRSymbol(ICollection<ShapeObject> array, ActivityBar barA, double ptLeft, double ptTop, double ptWidth, double ptHeight) 
+		private void AddLRSymbol(ICollection<ShapeObject> shapes, ActivityBar barA, double ptLeft, double ptTop, double ptWidth, double ptHeight) 
 		{
 			double ptRight = ptLeft + ptWidth;
 			if (ptRight <= icond._BarchartArea_TopLeft.X) 
@@ -241,10 +241,10 @@ namespace AppExcelBarchart
 			ShapeObject shape = new ShapeObject(
 				helper, 
 				ShapeOval, 
-				Convert.ToDouble(ptLeft), 
-				Convert.ToDouble(ptTop), 
-				Convert.ToDouble(ptWidth), 
-				Convert.ToDouble(ptHeight));
+				ptLeft, 
+				ptTop, 
+				ptWidth, 
+				ptHeight);
 
 			shape.SetPlacement();
 			shape.ActivityBarRectangleSetting(settings.appSettings.ActivityBarBorderColor, settings.appSettings.ActivityBarInsideColor);
@@ -259,19 +259,19 @@ namespace AppExcelBarchart
 				}
 				else if (icond.DateProgressed.Ticks > 0) 
 				{
-					DateTime temp = new DateTime((barA.S_ES[0].Ticks + barA.S_EF[0].Ticks) / 2);
+					DateTime dateMiddle = new DateTime((barA.S_ES[0].Ticks + barA.S_EF[0].Ticks) / 2);
 
-					if (temp.Ticks <= icond.DateProgressed.Ticks + 86400L * 1000L * 1000L * 10L)
+					if (dateMiddle.Ticks <= icond.DateProgressed.Ticks + TimeSpan.TicksPerDay)
 						bEllipseIsFilled = true;
 				}
 				if (bEllipseIsFilled == true)
 					shape.CompleteMilestoneSetting(-1, 0, settings.appSettings.CompleteMilestoneInsideColor);
 			}
 
-			array.Add(shape);
+			shapes.Add(shape);
 		}
 
-		private void AddCenterSymbol(ICollection<ShapeObject> array, ActivityBar barA, double ptLeft, double ptRight, double ptY) 
+		private void AddCenterSymbol(ICollection<ShapeObject> shapes, ActivityBar barA, double ptLeft, double ptRight, double ptY) 
 		{
 			ptLeft = Math.Max(icond._BarchartArea_TopLeft.X, ptLeft);
 			ptRight = Math.Min(icond._BarchartArea_BottomRight.X, ptRight);
@@ -292,7 +292,7 @@ namespace AppExcelBarchart
 			DateTime dateStart = leftDate;
 
 			DateTime dateNextBorder;
-			List<ShapeObject> localArray = new List<ShapeObject>();
+			List<ShapeObject> localShapes = new List<ShapeObject>();
 			do 
 			{
 				dateNextBorder = FindNextBorderDateBy24(dateStart, bWorkday, maxDate, t_Calendar);
@@ -320,16 +320,16 @@ namespace AppExcelBarchart
 					symbolLine.HolidayBarSetting(settings.appSettings.HolidayBarBorderColor);
 				}
 				symbolLine.ActivityBarLineSetting(settings.appSettings.ActivityBarBorderColor, settings.appSettings.ActivityBarInsideColor);
-				localArray.Add(symbolLine);
+				localShapes.Add(symbolLine);
 
 				dateStart = dateNextBorder;
 				bWorkday = !bWorkday;
 			} while (dateStart < rightDate);
 
-			MakeGroup(array, localArray);
+			MakeGroup(shapes, localShapes);
 		}
 
-		private void AddRectangleBar(ICollection<ShapeObject> array, ActivityBar barA, double ptLeft, double ptTop, double ptRight, double ptBottom, bool bFillInBlack, bool bSkipHolidays) 
+		private void AddRectangleBar(ICollection<ShapeObject> shapes, ActivityBar barA, double ptLeft, double ptTop, double ptRight, double ptBottom, bool bFillInBlack, bool bSkipHolidays) 
 		{
 			double ptCenterY = (ptTop + ptBottom) / 2.0d;
 
@@ -352,7 +352,7 @@ namespace AppExcelBarchart
 			DateTime dateStart = leftDate;
 
 			DateTime dateNextBorder;
-			List<ShapeObject> localArray = new List<ShapeObject>();
+			List<ShapeObject> localShapes = new List<ShapeObject>();
 			do 
 			{
 				dateNextBorder = FindNextBorderDateBy24(dateStart, bWorkday, maxDate, t_Calendar);
@@ -381,21 +381,21 @@ namespace AppExcelBarchart
 					{
 						rectangle.ActivityBarRectangleSetting(settings.appSettings.ActivityBarBorderColor, settings.appSettings.ActivityBarInsideColor);
 					}
-					localArray.Add(rectangle);
+					localShapes.Add(rectangle);
 				}
 				else if (bSkipHolidays != true) 
 				{
 					ShapeObject arrow = new ShapeObject(helper, (float) ptRect_Left, (float) ptCenterY, (float) ptRect_Right, (float) ptCenterY);
 					arrow.SetPlacement();
 					arrow.HolidayBarSetting(settings.appSettings.HolidayBarBorderColor);
-					localArray.Add(arrow);
+					localShapes.Add(arrow);
 				}
 
 				dateStart = dateNextBorder;
 				bWorkday = !bWorkday;
 			} while (dateStart < rightDate);
 
-			MakeGroup(array, localArray);
+			MakeGroup(shapes, localShapes);
 		}
 
 		private static DateTime FindNextBorderDateBy24( 
@@ -404,7 +404,7 @@ namespace AppExcelBarchart
 			DateTime dateMaximum,
 			KZCalendar.COneCalendar cal) 
 		{
-			const long _1Day = 864000000000L;
+			const long _1Day = TimeSpan.TicksPerDay;
 			long dateRoundDown = dateCurrent.Ticks / _1Day * _1Day;
 
 			for (DateTime dateTemp = new DateTime(dateRoundDown + _1Day); dateTemp <= dateMaximum; dateTemp = dateTemp.AddDays(1.0d)) 
@@ -417,9 +417,9 @@ namespace AppExcelBarchart
 
 		private void AddHorizontalText(ActivityBar barA, double ptCenter_X, double ptTop, string szText) 
 		{
-			ShapeObject textbox = new ShapeObject(helper, TextBoxOrientation.Horizontal, settings.appSettings.FontName, (float) ptCenter_X, (float) ptTop, (float) 10.0, (float) 10.0);
+			ShapeObject textbox = new ShapeObject(helper, TextBoxOrientation.Horizontal, settings.appSettings.FontName, (float) ptCenter_X, (float) ptTop, 10.0, 10.0);
 			textbox.SetText(szText);
-			textbox.SetFontSize((double) 10.0);
+			textbox.SetFontSize(10.0);
 			textbox.PublicTextBoxSetting(false, settings.appSettings.FontName, icond.PointsPerPixel);
 			double ptLeft = ptCenter_X - textbox.GetWidth() / 2.0d;
 			if (ptLeft + textbox.GetWidth() > icond._BarchartArea_BottomRight.X)
@@ -436,7 +436,7 @@ namespace AppExcelBarchart
 
 		private void AddVerticalText(ActivityBar barA, double ptCenter_X, double ptTop, string szText) 
 		{
-			ShapeObject textbox = new ShapeObject(helper, TextBoxOrientation.VerticalFarEast, settings.appSettings.FontName, (float) ptCenter_X, (float) ptTop, (float) 10.0, (float) 10.0);
+			ShapeObject textbox = new ShapeObject(helper, TextBoxOrientation.VerticalFarEast, settings.appSettings.FontName, (float) ptCenter_X, (float) ptTop, 10.0, 10.0);
 			textbox.SetText(szText);
 			textbox.PublicTextBoxSetting(true, settings.appSettings.FontName, icond.PointsPerPixel);
 			textbox.SetFillVisible(TextBoxVisibleStyle.False);
@@ -485,7 +485,7 @@ namespace AppExcelBarchart
 
 			if (icond.DateProgressed.Ticks > 0) 
 			{
-				splitTick = Math.Min(bar.S_EF[0].Ticks, Math.Max(splitTick, icond.DateProgressed.Ticks + 86400L * 1000L * 1000L * 10L));
+				splitTick = Math.Min(bar.S_EF[0].Ticks, Math.Max(splitTick, icond.DateProgressed.Ticks + TimeSpan.TicksPerDay));
 			}
 
 			if (nPC == 0 || nPC == 100 || splitTick == bar.S_EF[0].Ticks)
@@ -501,7 +501,7 @@ namespace AppExcelBarchart
 
 		private static DateTime Round(DateTime dt) 
 		{
-			return new DateTime((dt.Ticks + 864000000000L / 2L) / 864000000000L * 864000000000L);
+			return new DateTime((dt.Ticks + TimeSpan.TicksPerDay / 2L) / TimeSpan.TicksPerDay * TimeSpan.TicksPerDay);
 		}
 	}
 }

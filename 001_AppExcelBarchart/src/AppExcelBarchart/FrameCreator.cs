@@ -5,7 +5,7 @@ using ExcelConstants;
 namespace AppExcelBarchart
 {
 	/// <summary>
-	/// 甘特チャートの罫線等を作成するクラス
+	/// ガントチャートの罫線等を作成するクラス
 	/// </summary>
 	class FrameCreator
 	{

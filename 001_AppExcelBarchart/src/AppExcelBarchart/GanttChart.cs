@@ -33,9 +33,9 @@ namespace AppExcelBarchart
         private double _ptPerTick;
         public double _constPt1ColumnWidth;
         public double _constPtPerPixel;
-        public double _constA;
-        public double _constB;
-        public double _constC;
+        public double _constSlope;
+        public double _constIntercept;
+        public double _constSlopeBelow1Column;
         public double _CalendarArea_ptPerExcelRow;
         public double _MilestoneArea_ptPerExcelRow;
         public double _BarchartArea_ptPerExcelRow;
@@ -169,10 +169,10 @@ namespace AppExcelBarchart
         {
             // usercondの各変数に設定された値は、ttmmnnhhssfff形式のDateTime.Ticksとなる。なお、ttは十の位のみ。
             // Ticksを扱いやすくするため、ttmmnn0000000000形式に変換する。
-            _dateFrom = new DateTime(usercond.dateFrom.Ticks / 864000000000 * 864000000000);
+            _dateFrom = new DateTime(usercond.dateFrom.Ticks / TimeSpan.TicksPerDay * TimeSpan.TicksPerDay);
             _howManyDays = usercond.howManyDays;
             _barlayout = usercond.barlayout;
-            _dateProgressed = new DateTime(usercond.dateProgressed.Ticks / 864000000000 * 864000000000);
+            _dateProgressed = new DateTime(usercond.dateProgressed.Ticks / TimeSpan.TicksPerDay * TimeSpan.TicksPerDay);
 
             //出来高バーをカレンダ方式にするかの設定値をセット(Default:false)
             AppSettingsReader reader = new AppSettingsReader();
@@ -220,33 +220,33 @@ namespace AppExcelBarchart
 
         private void SettingHorizontalAxis1Of2(ExcelHelper helper, UserCondition usercond)
         {
-            double width = Convert.ToDouble(helper.GetColumnWidth());
+            double width = helper.GetColumnWidth();
 
             helper.SetColumnWidth("A:A", usercond.columnWidthPerCell);
             _columnWidthPerCell = helper.GetColumnWidth("A:A");
             _ptPerCell = helper.GetWidth("A:A");
-            _ptPerTick = _ptPerCell / 864000000000.0;
+            _ptPerTick = _ptPerCell / TimeSpan.TicksPerDay;
 
             helper.SetColumnWidth(width);
         }
 
         private void SettingHorizontalAxis2Of2(ExcelHelper helper)
         {
-            double width = Convert.ToDouble(helper.GetColumnWidth("A:A"));
+            double width = helper.GetColumnWidth("A:A");
 
             helper.SetColumnWidth("A:A", 1);
-            _constPt1ColumnWidth = Convert.ToDouble(helper.GetWidth("A:A"));
+            _constPt1ColumnWidth = helper.GetWidth("A:A");
 
             helper.SetColumnWidth("A:A", 10.0);
-            double excel10Width = Convert.ToDouble(helper.GetColumnWidth("A:A"));
-            double pt10Width = Convert.ToDouble(helper.GetWidth("A:A"));
+            double excel10Width = helper.GetColumnWidth("A:A");
+            double pt10Width = helper.GetWidth("A:A");
             helper.SetColumnWidth("A:A", 100.0);
-            double excel100Width = Convert.ToDouble(helper.GetColumnWidth("A:A"));
-            double pt100Width = Convert.ToDouble(helper.GetWidth("A:A"));
+            double excel100Width = helper.GetColumnWidth("A:A");
+            double pt100Width = helper.GetWidth("A:A");
 
-            _constA = (excel10Width - excel100Width) / (pt10Width - pt100Width);
-            _constB = excel10Width - pt10Width * _constA;
-            _constC = 1 / _constPt1ColumnWidth;
+            _constSlope = (excel10Width - excel100Width) / (pt10Width - pt100Width);
+            _constIntercept = excel10Width - pt10Width * _constSlope;
+            _constSlopeBelow1Column = 1 / _constPt1ColumnWidth;
 
             helper.SetColumnWidth("A:A", width);
         }
@@ -348,13 +348,13 @@ namespace AppExcelBarchart
             if (GroupNameArea_ColumnCount > 0)
             {
                 helper.SetColumnWidth("A:A", 5);
-                _GroupNameArea_Width += Convert.ToDouble(helper.GetWidth("A:A"));
+                _GroupNameArea_Width += helper.GetWidth("A:A");
                 helper.SetColumnWidth("B:B", 8);
-                _GroupNameArea_Width += Convert.ToDouble(helper.GetWidth("B:B")) * (GroupNameArea_ColumnCount - 3);
+                _GroupNameArea_Width += helper.GetWidth("B:B") * (GroupNameArea_ColumnCount - 3);
                 helper.SetColumnWidth("B:" + ToColumnString(GroupNameArea_ColumnCount - 2), 8);
                 helper.SetColumnWidth(ToColumnString(GroupNameArea_ColumnCount - 1) + ":" + ToColumnString(GroupNameArea_ColumnCount - 1), 0);
                 helper.SetColumnWidth(ToColumnString(GroupNameArea_ColumnCount) + ":" + ToColumnString(GroupNameArea_ColumnCount), 5);
-                _GroupNameArea_Width += Convert.ToDouble(helper.GetWidth(ToColumnString(GroupNameArea_ColumnCount) + ":" + ToColumnString(GroupNameArea_ColumnCount)));
+                _GroupNameArea_Width += helper.GetWidth(ToColumnString(GroupNameArea_ColumnCount) + ":" + ToColumnString(GroupNameArea_ColumnCount));
             }
         }
 
@@ -400,7 +400,7 @@ namespace AppExcelBarchart
             int ptNoteWidth = 20;
             string noteAreaColRange = ToColumnString(GroupNameArea_ColumnCount + _BarchartArea_ColumnCount + 1) + ":" + ToColumnString(GroupNameArea_ColumnCount + _BarchartArea_ColumnCount + 1);
             helper.SetColumnWidth(noteAreaColRange, ptNoteWidth);
-            _NoteArea_Width = Convert.ToDouble(helper.GetWidth(noteAreaColRange)) * _NoteArea_ColumnCount;
+            _NoteArea_Width = helper.GetWidth(noteAreaColRange) * _NoteArea_ColumnCount;
 
             noteAreaColRange = ToColumnString(GroupNameArea_ColumnCount + _BarchartArea_ColumnCount + 1) + ":" + ToColumnString(GroupNameArea_ColumnCount + _BarchartArea_ColumnCount + _NoteArea_ColumnCount);
             helper.SetColumnWidth(noteAreaColRange, ptNoteWidth);
@@ -556,11 +556,11 @@ namespace AppExcelBarchart
         {
             if (valuePt >= _constPt1ColumnWidth)
             {
-                return RoundColumnWidth(Math.Max(0, valuePt * _constA + _constB));
+                return RoundColumnWidth(Math.Max(0, valuePt * _constSlope + _constIntercept));
             }
             else
             {
-                return RoundColumnWidth(valuePt * _constC);
+                return RoundColumnWidth(valuePt * _constSlopeBelow1Column);
             }
         }
 
