@@ -111,7 +111,7 @@ namespace KZCalendar
                         }
                     }
                     last_node = new _NODE();
-                    last_node.timeticks = (long)m_records[i]._time * (long)CalConvert.TICKS_PER_MIN;
+                    last_node.timeticks = m_records[i]._time * CalConvert.TICKS_PER_MIN;
                     if (dictionary_t.Count == 0)
                     {
                         last_node.type = false; //work

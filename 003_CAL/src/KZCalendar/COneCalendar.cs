@@ -648,12 +648,12 @@ namespace KZCalendar
                 ptn.Creation_Complete();
                 ptn = _GetSharedC1DayPattern(ptn);
                 aNode = new _NODE();
-                aNode.from0000 = (long)_dateFrom0000;
+                aNode.from0000 = _dateFrom0000;
                 aNode.sharedptn = ptn;
                 m_nodes.Add(aNode);
 
                 aNode = new _NODE();
-                aNode.from0000 = (long)_dateFrom0000 + TimeSpan.TicksPerDay;
+                aNode.from0000 = _dateFrom0000 + TimeSpan.TicksPerDay;
                 aNode.sharedptn = ptn;
                 m_nodes.Add(aNode);
                 return;
@@ -666,14 +666,14 @@ namespace KZCalendar
                 ptn = _GetSharedC1DayPattern(ptn);
 
                 aNode = new _NODE();
-                aNode.from0000 = (long)_dateFrom0000;
+                aNode.from0000 = _dateFrom0000;
                 aNode.sharedptn = ptn;
                 m_nodes.Insert(0, aNode);
 
-                if ((long)_dateFrom0000 + TimeSpan.TicksPerDay < m_nodes[0].from0000)
+                if (_dateFrom0000 + TimeSpan.TicksPerDay < m_nodes[0].from0000)
                 {
                     aNode = new _NODE();
-                    aNode.from0000 = (long)_dateFrom0000 + TimeSpan.TicksPerDay;
+                    aNode.from0000 = _dateFrom0000 + TimeSpan.TicksPerDay;
                     aNode.sharedptn = ptn;
                     m_nodes.Insert(1, aNode);
                 }
@@ -682,16 +682,16 @@ namespace KZCalendar
             else if (index == m_nodes.Count - 1)
             {
                 _NODE wnode;
-                if (m_nodes[index].from0000 < (long)_dateFrom0000)
+                if (m_nodes[index].from0000 < _dateFrom0000)
                 {
                     wnode = new _NODE();
-                    wnode.from0000 = (long)_dateFrom0000;
+                    wnode.from0000 = _dateFrom0000;
                     wnode.sharedptn = m_nodes[index].sharedptn;
                     m_nodes.Add(wnode);
                 }
 
                 wnode = new _NODE();
-                wnode.from0000 = ((long)_dateFrom0000) + TimeSpan.TicksPerDay;
+                wnode.from0000 = _dateFrom0000 + TimeSpan.TicksPerDay;
                 wnode.sharedptn = m_nodes[index].sharedptn;
                 m_nodes.Add(wnode);
 
@@ -699,18 +699,18 @@ namespace KZCalendar
             }
 
             _NODE middlenode;
-            if ((long)_dateFrom0000 + TimeSpan.TicksPerDay < m_nodes[index + 1].from0000)
+            if (_dateFrom0000 + TimeSpan.TicksPerDay < m_nodes[index + 1].from0000)
             {
                 //마지막 node가 index가 아니므로 index + 1이 존재한다.
                 middlenode = new _NODE();
-                middlenode.from0000 = (long)_dateFrom0000 + TimeSpan.TicksPerDay;
+                middlenode.from0000 = _dateFrom0000 + TimeSpan.TicksPerDay;
                 middlenode.sharedptn = m_nodes[index].sharedptn;
                 m_nodes.Insert(index + 1, middlenode);
             }
-            if (m_nodes[index].from0000 < (long)_dateFrom0000)
+            if (m_nodes[index].from0000 < _dateFrom0000)
             {
                 middlenode = new _NODE();
-                middlenode.from0000 = (long)_dateFrom0000;
+                middlenode.from0000 = _dateFrom0000;
                 middlenode.sharedptn = m_nodes[index].sharedptn;
                 m_nodes.Insert(index + 1, middlenode);
             }

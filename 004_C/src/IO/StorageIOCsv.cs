@@ -90,7 +90,7 @@ namespace Kouteizu.IO
                         string sVal = _ReadField(line, ref n);
                         if (sVal.Length > 0) {
                             if (table.Columns[c].DataType == typeof(Kouteizu.DataType.UPString)) {
-                                newRow[c] = new Kouteizu.DataType.UPString((string)Convert.ChangeType(sVal, typeof(string)));
+                                newRow[c] = new Kouteizu.DataType.UPString(sVal);
                             } else if (table.Columns[c].DataType == typeof(bool)) {
                                 newRow[c] = (sVal == "1" || bool.TrueString.Equals(sVal, StringComparison.OrdinalIgnoreCase));
                             } else {

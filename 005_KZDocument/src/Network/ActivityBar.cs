@@ -307,7 +307,7 @@ namespace Kouteizu.Network
         /// <returns>マイルストーンならtrue</returns>
         public bool IsMilestone()
         {
-            if ( (S_STATUS & 0x8000)!=0 )
+            if ( (S_STATUS & (uint)ARCS.ARCS_MILESTONE)!=0 )
             {
                 return(true);
             }
@@ -1142,23 +1142,23 @@ namespace Kouteizu.Network
             ///
             for ( i = 0; i < barSrc.ResourceBars.Count; i++ )
             {
-                ResourceBar barothDst;
-                ResourceBar barothSrc = barSrc.ResourceBars[i];
+                ResourceBar resourceBarDst;
+                ResourceBar resourceBarSrc = barSrc.ResourceBars[i];
 
-                barothDst = barDst.InsertResourceBar(-1);
+                resourceBarDst = barDst.InsertResourceBar(-1);
 
-                barothDst.S_RES_CODE = barothSrc.S_RES_CODE;
-                barothDst.S_STATUS = barothSrc.S_STATUS;
-                barothDst.S_PROTYPE = barothSrc.S_PROTYPE;
-                barothDst.S_QTY = barothSrc.S_QTY;
-                barothDst.S_LEADR = barothSrc.S_LEADR;
-                barothDst.S_DUR = barothSrc.S_DUR;
-                barothDst.S_EXTR = barothSrc.S_EXTR;
-                barothDst.S_BORDER_ES = barothSrc.S_BORDER_ES;
-                barothDst.S_BORDER_EF = barothSrc.S_BORDER_EF;
-                barothDst.S_RESULT = barothSrc.S_RESULT;
-                barothDst.S_PRIVATE = barothSrc.S_PRIVATE;
-                barothDst.READONLY_FIELDS = barothSrc.READONLY_FIELDS;
+                resourceBarDst.S_RES_CODE = resourceBarSrc.S_RES_CODE;
+                resourceBarDst.S_STATUS = resourceBarSrc.S_STATUS;
+                resourceBarDst.S_PROTYPE = resourceBarSrc.S_PROTYPE;
+                resourceBarDst.S_QTY = resourceBarSrc.S_QTY;
+                resourceBarDst.S_LEADR = resourceBarSrc.S_LEADR;
+                resourceBarDst.S_DUR = resourceBarSrc.S_DUR;
+                resourceBarDst.S_EXTR = resourceBarSrc.S_EXTR;
+                resourceBarDst.S_BORDER_ES = resourceBarSrc.S_BORDER_ES;
+                resourceBarDst.S_BORDER_EF = resourceBarSrc.S_BORDER_EF;
+                resourceBarDst.S_RESULT = resourceBarSrc.S_RESULT;
+                resourceBarDst.S_PRIVATE = resourceBarSrc.S_PRIVATE;
+                resourceBarDst.READONLY_FIELDS = resourceBarSrc.READONLY_FIELDS;
             }
 
             return (barDst);

@@ -127,8 +127,8 @@ public        UInt32 READONLY_FIELDS;
 		    Detach();
 
 		    // Pass 1: read the key items.
-		    UPString ID_PRECEDENCEC = (UPString)null;
-		    UPString ID_SUBSEQUENT = (UPString)null;
+		    UPString ID_PRECEDENCEC = null;
+		    UPString ID_SUBSEQUENT = null;
 		    Kouteizu.DataType.KZConvert.To(out ID_PRECEDENCEC, row["S_PID_STORED_OBJID"]);
 		    Kouteizu.DataType.KZConvert.To(out ID_SUBSEQUENT, row["S_SID_STORED_OBJID"]);
 		    if (ID_PRECEDENCEC == null || ID_PRECEDENCEC.Length == 0) { return false; }
@@ -175,8 +175,8 @@ public        UInt32 READONLY_FIELDS;
 		    if (ID_SUBSEQUENT == null || ID_SUBSEQUENT.Length == 0) { return false; }
 		    if (!(mapOBJIDToActivityBar.ContainsKey(ID_PRECEDENCEC))) { return false; }
 		    if (!(mapOBJIDToActivityBar.ContainsKey(ID_SUBSEQUENT))) { return false; }
-		    m_Precedence = (ActivityBar)(mapOBJIDToActivityBar[ID_PRECEDENCEC]);
-		    m_Subsequent = (ActivityBar)(mapOBJIDToActivityBar[ID_SUBSEQUENT]);
+		    m_Precedence = mapOBJIDToActivityBar[ID_PRECEDENCEC];
+		    m_Subsequent = mapOBJIDToActivityBar[ID_SUBSEQUENT];
 		    m_Precedence.Constraints.Add(this);
 		    m_Subsequent.Constraints.Add(this);
 

@@ -373,7 +373,7 @@ namespace Kouteizu.NetworkCommand
             if (idTreeOfNewNode == TREEID.ID_MS)
             {
                 newA.S_HOMETREEID = -1; // CorrectTreeNodeRelations の前に必要。
-                newA.S_STATUS |= 0x8000u;
+                newA.S_STATUS |= (uint)ARCS.ARCS_MILESTONE;
                 newA.ResourceBars.Clear();
                 newA.SetTreeNode(TREEID.ID_MS, nodeNew);
                 newA.SetTreeNode(TREEID.ID_MIN, null); // 制約線を引かせない
@@ -388,7 +388,7 @@ namespace Kouteizu.NetworkCommand
                 if (!KZCommand.IsUnsortedGroupNode(nodeNew, true) && tag.AbstractBars.Count == 0) // 未分類でなく、バーを持たないノード。
                 {
                     newA.S_HOMETREEID = (int)idTreeOfNewNode; // CorrectTreeNodeRelations の前に必要。
-                    newA.S_STATUS &= ~0x8000u;
+                    newA.S_STATUS &= ~(uint)ARCS.ARCS_MILESTONE;
                     newA.SetTreeNode(idTreeOfNewNode, nodeNew);
                     if (newA.ResourceBars.Count == 0)
                     {
@@ -405,9 +405,9 @@ namespace Kouteizu.NetworkCommand
                     // 制約を外す。
                     while (newA.Constraints.Count > 0)
                     {
-                        Constraint pC = newA.Constraints[0];
-                        pC.Detach();
-                        newConstraints.Remove(pC);
+                        Constraint constraint = newA.Constraints[0];
+                        constraint.Detach();
+                        newConstraints.Remove(constraint);
                     }
                 }
                 else if(tag.AbstractBars.Count > 0 &&
@@ -425,7 +425,7 @@ namespace Kouteizu.NetworkCommand
                         RemoveOldGroupBar(oldGroupBar);
 
                         newA.S_HOMETREEID = (int)idTreeOfNewNode;
-                        newA.S_STATUS &= ~0x8000u;
+                        newA.S_STATUS &= ~(uint)ARCS.ARCS_MILESTONE;
                         newA.SetTreeNode(idTreeOfNewNode, nodeNew);
                         if (newA.ResourceBars.Count == 0)
                         {
@@ -442,9 +442,9 @@ namespace Kouteizu.NetworkCommand
                         // 制約を外す。
                         while (newA.Constraints.Count > 0)
                         {
-                            Constraint pC = newA.Constraints[0];
-                            pC.Detach();
-                            newConstraints.Remove(pC);
+                            Constraint constraint = newA.Constraints[0];
+                            constraint.Detach();
+                            newConstraints.Remove(constraint);
                         }
 
                     }
@@ -457,7 +457,7 @@ namespace Kouteizu.NetworkCommand
                 {
                     // 未分類に貼りつける。
                     newA.S_HOMETREEID = -1; // CorrectTreeNodeRelations の前に必要。
-                    newA.S_STATUS &= ~0x8000u;
+                    newA.S_STATUS &= ~(uint)ARCS.ARCS_MILESTONE;
                     for (int j = 1; j <= 7; ++j)
                     {
                         newA.SetTreeNode((TREEID)j, null);
@@ -482,7 +482,7 @@ namespace Kouteizu.NetworkCommand
                 if (newA.IsGroupBar() || newA.IsMilestone())
                 {
                     newA.S_HOMETREEID = -1; // CorrectTreeNodeRelations の前に必要。
-                    newA.S_STATUS &= ~0x8000u;
+                    newA.S_STATUS &= ~(uint)ARCS.ARCS_MILESTONE;
                     for (int j = 1; j <= 7; ++j)
                     {
                         newA.SetTreeNode((TREEID)j, null);

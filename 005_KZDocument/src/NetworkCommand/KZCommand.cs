@@ -277,7 +277,6 @@ namespace Kouteizu.NetworkCommand
 			DataTable tableSrcInfo;
 			DataTable tableDstInfo;
 			DataRow rowDst;
-			int iDJOBR;
 			DateTime dateFrom;
 			DateTime dateUntil;
             string timeF;
@@ -308,10 +307,9 @@ namespace Kouteizu.NetworkCommand
                 tableSrcInfo = docSrc.KZDataSet.Tables["A_WPNDEF"];
                 tableDstInfo = docDst.KZDataSet.Tables["A_WPNDEF"];
                 rowDst = tableDstInfo.NewRow();
-                KZConvert.To(out iDJOBR, rowInfo["WNUM"]);
                 string description;
                 KZConvert.To(out description, rowInfo["WDES"]);
-                KZConvert.ToDB(rowDst, "WNUM", iDJOBR);
+                KZConvert.ToDB(rowDst, "WNUM", wnum);
                 KZConvert.ToDB(rowDst, "WDES", description);
                 tableDstInfo.Rows.Add(rowDst);
 				
@@ -705,7 +703,7 @@ namespace Kouteizu.NetworkCommand
 					m_doc,
 					m_doc.RootNodes[(int)idTreeDst], // node New Parent
 					1, // Copy Mode : Insert
-					(int)0, // index of insert
+					0, // index of insert
 					m_doc,
 					arrayCOPY_SRCINFO,
 					mapNodeToNewNode,

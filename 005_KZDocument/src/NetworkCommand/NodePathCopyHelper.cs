@@ -211,14 +211,14 @@ namespace Kouteizu.NetworkCommand
 
             for (int i = 0; i < rd; i++)
             {
-                NodeTag tgSnk = (NodeTag)parent.Nodes[i].Tag;
+                NodeTag tagDst = (NodeTag)parent.Nodes[i].Tag;
 
-                if (tgSnk.S_CODE.IsEmpty() && tagSrc.S_CODE.IsEmpty())
+                if (tagDst.S_CODE.IsEmpty() && tagSrc.S_CODE.IsEmpty())
                 {
-                    if (tgSnk.S_DES == tagSrc.S_DES)
+                    if (tagDst.S_DES == tagSrc.S_DES)
                         return i;
                 }
-                else if (tgSnk.S_CODE == tagSrc.S_CODE)
+                else if (tagDst.S_CODE == tagSrc.S_CODE)
                 {
                     return i;
                 }

@@ -26,15 +26,15 @@ namespace Kouteizu.NetworkCommand.Helper
             _CreateResourceBars(doc, mapOBJIDToActivityBar, mapOBJIDToResourceBar);
             _CreateConstraints(doc, mapOBJIDToActivityBar, mapOBJIDToResourceBar);
 
-            Dictionary<UPString, TreeNode>[] mapNODESTOLED = new Dictionary<UPString, TreeNode>[(int)TREEID.COUNT];
+            Dictionary<UPString, TreeNode>[] mapNODEIDToTreeNode = new Dictionary<UPString, TreeNode>[(int)TREEID.COUNT];
             int i;
             for (i = 0; i < (int)TREEID.COUNT; i++)
             {
-                mapNODESTOLED[i] = new Dictionary<UPString, TreeNode>();
-                _CreateTrees((TREEID)i, doc, mapNODESTOLED[i]);
-                _LoadNODEX((TREEID)i, doc, mapNODESTOLED[i]);
+                mapNODEIDToTreeNode[i] = new Dictionary<UPString, TreeNode>();
+                _CreateTrees((TREEID)i, doc, mapNODEIDToTreeNode[i]);
+                _LoadNODEX((TREEID)i, doc, mapNODEIDToTreeNode[i]);
                 KZCommand._EnsureNodes(doc, (TREEID)i);
-                _LoadRELX((TREEID)i, doc, mapOBJIDToActivityBar, mapOBJIDToResourceBar, mapNODESTOLED[i]);
+                _LoadRELX((TREEID)i, doc, mapOBJIDToActivityBar, mapOBJIDToResourceBar, mapNODEIDToTreeNode[i]);
             }
 
             KZCommand cmd = new KZCommand(doc);

@@ -74,7 +74,7 @@ namespace Kouteizu.NetworkCommand.Helper
 					tag = (Kouteizu.Network.NodeTag)node.Tag;
 					row = table.NewRow();
 					row["RN"] = table_count + 1;
-					if (!object.ReferenceEquals(node.Parent, (TreeNode)doc.RootNodes[table_count]))
+					if (!object.ReferenceEquals(node.Parent, doc.RootNodes[table_count]))
 					{
 						KZConvert.ToDB(row, "S_PARENT_STORED_NODEID", ((Kouteizu.Network.NodeTag)(node.Parent.Tag)).S_STORED_NODEID);
 					}
@@ -106,7 +106,7 @@ namespace Kouteizu.NetworkCommand.Helper
 				{
 					row = table.NewRow();
 					((Kouteizu.Network.NodeTag)(node.Tag)).ConvertTo(row);
-					if (object.ReferenceEquals(node.Parent, (TreeNode)doc.RootNodes[table_count])
+					if (object.ReferenceEquals(node.Parent, doc.RootNodes[table_count])
 						&& node.Index == doc.RootNodes[table_count].Nodes.Count - 1
 					)
 					{
@@ -173,7 +173,7 @@ namespace Kouteizu.NetworkCommand.Helper
 				#region S_STORED_OBJID が nul でないものを登録
 				foreach (Kouteizu.Network.ActivityBar bar in doc.ActivityBars)
 				{
-					if (bar.S_STORED_OBJID != (UPString)null)
+					if (bar.S_STORED_OBJID != null)
 					{
 						if (bar.S_STORED_OBJID.Length == 0)
 						{
@@ -191,7 +191,7 @@ namespace Kouteizu.NetworkCommand.Helper
 				}
 				foreach (Kouteizu.Network.ResourceBar bar in doc.ResourceBars)
 				{
-					if (bar.S_STORED_OBJID != (UPString)null)
+					if (bar.S_STORED_OBJID != null)
 					{
 						if (bar.S_STORED_OBJID.Length == 0)
 						{
@@ -215,7 +215,7 @@ namespace Kouteizu.NetworkCommand.Helper
 				Random rand = new Random();
 				foreach (Kouteizu.Network.ActivityBar bar in doc.ActivityBars)
 				{
-					if (bar.S_STORED_OBJID == (UPString)null)
+					if (bar.S_STORED_OBJID == null)
 					{
 						do
 						{
@@ -227,7 +227,7 @@ namespace Kouteizu.NetworkCommand.Helper
 				}
 				foreach (Kouteizu.Network.ResourceBar bar in doc.ResourceBars)
 				{
-					if (bar.S_STORED_OBJID == (UPString)null)
+					if (bar.S_STORED_OBJID == null)
 					{
 						do
 						{
@@ -279,7 +279,7 @@ namespace Kouteizu.NetworkCommand.Helper
 					{
 						tag = (Kouteizu.Network.NodeTag)(node.Tag);
 
-						if (tag.S_STORED_NODEID != (UPString)null)
+						if (tag.S_STORED_NODEID != null)
 						{
 							if (tag.S_STORED_NODEID.Length == 0)
 							{
@@ -311,7 +311,7 @@ namespace Kouteizu.NetworkCommand.Helper
 				{
 					tag = (Kouteizu.Network.NodeTag)(node.Tag);
 
-					if (tag.S_STORED_NODEID == (UPString)null)
+					if (tag.S_STORED_NODEID == null)
 					{
 						do
 						{
