@@ -244,7 +244,7 @@ namespace ToolsCsvEditor
 			bool item = node != null && node.Type == ItemType.Item;
 			txtProgram.Text = item ? node.ExecutePath : "";
 			txtParameters.Text = item ? string.Join(Environment.NewLine, node.Parameters.ToArray()) : "";
-			txtDirectory.Text = item ? node.TempDirectory : "";
+			txtDirectory.Text = item ? node.CurrentDirectory : "";
 			chkAutoExport.Checked = item && node.AutoExport;
 			chkAutoImport.Checked = item && node.AutoImport;
 			chkExitWaiting.Checked = item && node.ExitWaiting;
@@ -280,7 +280,7 @@ namespace ToolsCsvEditor
 			node.ExecutePath = txtProgram.Text;
 			node.Parameters = new System.Collections.Generic.List<string>(
 				txtParameters.Text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries));
-			node.TempDirectory = txtDirectory.Text.Length == 0 ? null : txtDirectory.Text;
+			node.CurrentDirectory = txtDirectory.Text.Length == 0 ? null : txtDirectory.Text;
 			node.AutoExport = chkAutoExport.Checked;
 			node.AutoImport = chkAutoImport.Checked;
 			node.ExitWaiting = chkExitWaiting.Checked;

@@ -37,7 +37,7 @@ namespace ToolsCsvEditor
 		private bool		exitWaiting;			/* 終了を待つ */
 		private	string		executePath;			/* 実行パス */
 		private	List<string> 	parameters;			/* 引数 */
-		private string		tempDirectory;			/* カレントディレクトリ */
+		private string		currentDirectory;			/* カレントディレクトリ */
 
 		/// <summary>
 		/// アイテム種別の取得/設定
@@ -75,9 +75,9 @@ namespace ToolsCsvEditor
 			get{ return parameters; }
 			set{ parameters = value; }
 		}
-		public string TempDirectory{
-			get{ return tempDirectory; }
-			set{ tempDirectory = value; }
+		public string CurrentDirectory{
+			get{ return currentDirectory; }
+			set{ currentDirectory = value; }
 		}
 
 		/// <summary>
@@ -91,22 +91,21 @@ namespace ToolsCsvEditor
 			this.executePath = null;
 			this.Text = null;
 			this.parameters = new List<string>();
-			this.tempDirectory = null;
+			this.currentDirectory = null;
 			this.type = ItemType.Item;
 			this.Target = TargetType.App;
 		}
 
 		public ItemNode CloneItemNode()
 		{
-			ItemNode itemNode = new ItemNode();
-			itemNode = (ItemNode) base.Clone();
+			ItemNode itemNode = (ItemNode) base.Clone();
 			itemNode.AutoExport = this.autoExport;
 			itemNode.autoImport = this.autoImport;
 			itemNode.ExitWaiting = this.exitWaiting;
 			itemNode.executePath = this.executePath;
 			itemNode.Text = this.Text;
 			itemNode.parameters = new List<string>(this.parameters);
-			itemNode.tempDirectory = this.tempDirectory;
+			itemNode.currentDirectory = this.currentDirectory;
 			itemNode.type = this.type;
 			itemNode.Target = this.Target;
 			return itemNode;
@@ -195,18 +194,18 @@ namespace ToolsCsvEditor
 				reader.SetDelimiters(",");
 				while (!reader.EndOfData)
 				{
-					string[] colums = reader.ReadFields();
-					if (5 > colums.Length)
+					string[] columns = reader.ReadFields();
+					if (5 > columns.Length)
 					{
 						string[] result = new string[5];
-						Array.Copy(colums, result, colums.Length);
-						for (int n = colums.Length; n < 5; n++)
+						Array.Copy(columns, result, columns.Length);
+						for (int n = columns.Length; n < 5; n++)
 						{
 							result[n] = null;
 						}
-						colums = result;
+						columns = result;
 					}
-					records.Add(new ToolsCsvRecord(colums[0], colums[1], colums[2], colums[3], colums[4]));
+					records.Add(new ToolsCsvRecord(columns[0], columns[1], columns[2], columns[3], columns[4]));
 				}
 			}
 		}
@@ -332,21 +331,21 @@ namespace ToolsCsvEditor
 			}
 
 			// ディレクトリ名
-			item.TempDirectory = record.Directory == null ? null : record.Directory.Trim(new char[] { ' ', '\"' });
+			item.CurrentDirectory = record.Directory == null ? null : record.Directory.Trim(new char[] { ' ', '\"' });
 
 			// フラグ解析
 			string flags = record.Flag == null ? null : record.Flag.ToUpper();
 			if (flags != null)
 			{
-				item.AutoExport = (flags.IndexOf('W') != -1 ? true : false);
-				item.AutoImport = (flags.IndexOf('R') != -1 ? true : false);
+				item.AutoExport = (flags.IndexOf('W') != -1);
+				item.AutoImport = (flags.IndexOf('R') != -1);
 				if (item.AutoImport)
 				{
 					item.ExitWaiting = true;
 				}
 				else
 				{
-					item.ExitWaiting = (flags.IndexOf('T') != -1 ? true : false);
+					item.ExitWaiting = (flags.IndexOf('T') != -1);
 				}
 				if (flags.IndexOf('B') != -1)
 				{
@@ -473,23 +472,23 @@ namespace ToolsCsvEditor
 
 			if (item.Parameters != null && item.Parameters.Count > 0)
 			{
-				string stringBuilder = item.Parameters[0];
+				string arguments = item.Parameters[0];
 
 				if (item.Parameters.Count > 1)
 				{
 					for (int n = 1; n < item.Parameters.Count; n++)
 					{
-						stringBuilder += ' ' + item.Parameters[n];
+						arguments += ' ' + item.Parameters[n];
 					}
 				}
-				record.Arguments = stringBuilder;
+				record.Arguments = arguments;
 			}
 			else
 			{
 				record.Arguments = null;
 			}
 
-			record.Directory = item.TempDirectory;
+			record.Directory = item.CurrentDirectory;
 
 			string flags = "";
 			if (item.AutoExport)

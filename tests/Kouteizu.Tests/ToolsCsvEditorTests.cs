@@ -70,7 +70,7 @@ namespace Kouteizu.Tests
 				Assert.Equal("メモ帳", notepad.Name);
 				Assert.Equal("/usr/bin/editor", notepad.ExecutePath);
 				Assert.Equal(new[] { "a.txt", "\"b c\"" }, notepad.Parameters);
-				Assert.Equal("/tmp", notepad.TempDirectory);
+				Assert.Equal("/tmp", notepad.CurrentDirectory);
 				Assert.True(notepad.AutoExport && notepad.AutoImport && notepad.ExitWaiting);
 				Assert.Equal(TargetType.Activity, notepad.Target);
 				// 複製の引数は別の一覧

@@ -500,7 +500,7 @@ namespace Kouteizu.DataType
 
         public override bool Equals(object obj)
         {
-            return (this.CompareTo(obj) == 0) ? true : false;
+            return this.CompareTo(obj) == 0;
         }
 
 
