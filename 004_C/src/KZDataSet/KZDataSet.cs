@@ -3,7 +3,7 @@ using System.Data;
 namespace Kouteizu.KZDataSet{
 public class KZDataSet{
 
-	private static readonly DefTable[] dft = new DefTable[]{
+	private static readonly DefTable[] defTables = new DefTable[]{
 		new DefA_WPNDEF(),
 		new DefA_WPN(),
 		new DefA_RDEF(),
@@ -87,7 +87,7 @@ public class KZDataSet{
 
 	public static DataSet Create(string szDataSetName){
 		DataSet ds = new DataSet(szDataSetName);
-		DefDataSet.CreateTables(ds,dft);
+		DefDataSet.CreateTables(ds,defTables);
 		return ds;
 	}
 }

@@ -305,9 +305,9 @@ namespace Kouteizu.NetworkCommand
             System.Data.DataTable tblAv_dst = docDst.KZDataSet.Tables["A_AV"];
             foreach (System.Data.DataRow row_src in tblAv_src.Rows)
             {
-                UPString tmp;
-                KZConvert.To(out tmp, row_src["S_CODE"]);
-                if (tmp != code)
+                UPString rowCode;
+                KZConvert.To(out rowCode, row_src["S_CODE"]);
+                if (rowCode != code)
                 {
                     continue;
                 }

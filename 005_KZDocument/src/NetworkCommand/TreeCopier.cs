@@ -61,7 +61,7 @@ namespace Kouteizu.NetworkCommand
                 return;
             }
 
-            CopyTreeHierachically(nodeNewParent, iIndexOfInsert);
+            CopyTreeHierarchically(nodeNewParent, iIndexOfInsert);
         }
 
         private void CopyFlatly(TreeNode nodeNewParent, int iIndexOfInsert)
@@ -80,14 +80,14 @@ namespace Kouteizu.NetworkCommand
                 foreach (TreeNode n in newPath)
                 {
                     NodeTag tagNode = (NodeTag)n.Tag;
-                    tagNode.S_STATUS &= ~1u;
+                    tagNode.S_STATUS &= ~(uint)NODESTATUS.WBSINFO_GROUPNODE;
                     nodeNewParent.Nodes.Insert(iIndexOfInsert++, n);
                 }
 
             }
         }
 
-        private void CopyTreeHierachically(TreeNode nodeNewParent, int index)
+        private void CopyTreeHierarchically(TreeNode nodeNewParent, int index)
         {
             foreach (List<TreeNode> pathRelativeNodePathA in arrayPathRoots)
             {
