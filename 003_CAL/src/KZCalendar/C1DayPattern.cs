@@ -200,9 +200,9 @@ namespace KZCalendar
             {
                 if (m_nodes == null || m_nodes.Count == 0)
                 {
-                    return 1440 * CalConvert.TICKS_PER_MIN;
+                    return CalConvert._1dayticks;
                 }
-                return m_nodes[m_nodes.Count - 1].workticks + (1440 * CalConvert.TICKS_PER_MIN - m_nodes[m_nodes.Count - 1].timeticks);
+                return m_nodes[m_nodes.Count - 1].workticks + (CalConvert._1dayticks - m_nodes[m_nodes.Count - 1].timeticks);
             }
         }
 
@@ -231,7 +231,7 @@ namespace KZCalendar
         {
             get
             {
-                if (this.TotalWorkTicks == 1440 * CalConvert.TICKS_PER_MIN)
+                if (this.TotalWorkTicks == CalConvert._1dayticks)
                 {
                     return true;
                 } 
@@ -529,7 +529,7 @@ namespace KZCalendar
                     else
                     {
                         //  마지막 노드는 자정(1440)까지의 구간
-                        if (m_nodes[i].timeticks < (60 * 24) * CalConvert.TICKS_PER_MIN)
+                        if (m_nodes[i].timeticks < CalConvert._1dayticks)
                         {
                             spans.Add(new Period(CalConvert.TicksToTime1440(m_nodes[i].timeticks, false), 60 * 24, m_nodes[i].type));
                         }
