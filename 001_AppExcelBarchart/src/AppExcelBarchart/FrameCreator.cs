@@ -302,14 +302,14 @@ namespace AppExcelBarchart
 			int no = 1;
 			for (int row = this.icond._MilestoneArea_ExcelCell.Top; row+2 <= this.icond._MilestoneArea_ExcelCell.Bottom; row+=2)
 			{
-				this.helper.MergeCells(ToColumnString(this.icond._GroupNameArea_ExcelCell.Left) + row);
+				this.helper.MergeCells(ToColumnString(this.icond._GroupNameArea_ExcelCell.Left) + row + ":" + ToColumnString(this.icond._GroupNameArea_ExcelCell.Left) + (row + 1));
 				this.helper.SetValue2(ToColumnString(this.icond._GroupNameArea_ExcelCell.Left) + row, no.ToString());
 				no ++;
 			}
 
 			for (int row = this.icond._BarchartArea_ExcelCell.Top; row < this.icond._BarchartArea_ExcelCell.Bottom; row+=2)
 			{
-				this.helper.MergeCells(ToColumnString(this.icond._GroupNameArea_ExcelCell.Left) + row);
+				this.helper.MergeCells(ToColumnString(this.icond._GroupNameArea_ExcelCell.Left) + row + ":" + ToColumnString(this.icond._GroupNameArea_ExcelCell.Left) + (row + 1));
 				this.helper.SetValue2(ToColumnString(this.icond._GroupNameArea_ExcelCell.Left) + row, no.ToString());
 				no ++;
 			}
