@@ -82,7 +82,7 @@ namespace AppExcelBarchart
 			objShape = Microsoft.VisualBasic.Interaction.CallByName(Microsoft.VisualBasic.Interaction.CallByName(worksheet, "Shapes", Microsoft.VisualBasic.CallType.Get), "AddTextBox", Microsoft.VisualBasic.CallType.Method, new object[] { orientation, left, top, width, height }, null);
 
 			// フォント情報を設定
-			if (string.Compare(xlVersion, "12.0") >= 0)
+			if (double.Parse(xlVersion, System.Globalization.CultureInfo.InvariantCulture) >= 12.0)
 			{
 				// 2007 以降
 				Microsoft.VisualBasic.Interaction.CallByName(Microsoft.VisualBasic.Interaction.CallByName(Microsoft.VisualBasic.Interaction.CallByName(objShape, "TextFrame2", Microsoft.VisualBasic.CallType.Get), "TextRange", Microsoft.VisualBasic.CallType.Get), "Font", Microsoft.VisualBasic.CallType.Get).GetType().InvokeMember("NameAscii", System.Reflection.BindingFlags.SetProperty, null, Microsoft.VisualBasic.Interaction.CallByName(Microsoft.VisualBasic.Interaction.CallByName(Microsoft.VisualBasic.Interaction.CallByName(objShape, "TextFrame2", Microsoft.VisualBasic.CallType.Get), "TextRange", Microsoft.VisualBasic.CallType.Get), "Font", Microsoft.VisualBasic.CallType.Get), new object[] { font.Name }, null);	
@@ -418,7 +418,7 @@ namespace AppExcelBarchart
 		public void SetAutoMargins(bool margins)
 		{
 			// バージョンが 2007 の場合
-			if (string.Compare(xlVersion, "12.0") >= 0) {
+			if (double.Parse(xlVersion, System.Globalization.CultureInfo.InvariantCulture) >= 12.0) {
 				// フォントに合わせてサイズが自動設定される。設定不要
 			}
 			else	{
@@ -436,7 +436,7 @@ namespace AppExcelBarchart
 		public void SetAutoSize(bool vertical, System.Drawing.Font font, double pointsPerPixel)
 		{
 			// バージョンが 2007 の場合
-			if (string.Compare(xlVersion, "12.0") >= 0) {
+			if (double.Parse(xlVersion, System.Globalization.CultureInfo.InvariantCulture) >= 12.0) {
 				// 縦横サイズを計算して、サイズをぴったり合わせる設定
 				System.Drawing.Size size = CalcTextBoxSize(vertical, font);
 				SetSize(size.Width * pointsPerPixel, size.Height * pointsPerPixel + 10);
@@ -477,10 +477,10 @@ namespace AppExcelBarchart
 			}
 			else	{
 				// 仮のフォントを生成
-				System.Drawing.Font fnt = new System.Drawing.Font(font.Name, (float)this.GetFontSize());
-
-				// テキストの幅（長さ）を返す
-				return TextRenderer.MeasureText(s, fnt);
+				using (System.Drawing.Font fnt = new System.Drawing.Font(font.Name, (float)this.GetFontSize())) {
+					// テキストの幅（長さ）を返す
+					return TextRenderer.MeasureText(s, fnt);
+				}
 			}
 		}
 
