@@ -565,6 +565,10 @@ namespace KZCalendar
            {
                return false;
            }
+           if (ReferenceEquals(this, obj))
+           {
+               return true;
+           }
            C1DayPattern ano = (C1DayPattern)obj;
           
            if (m_records == null && ano.m_records == null && m_nodes != null && ano.m_nodes != null)

@@ -670,7 +670,7 @@ namespace KZCalendar
                 aNode.sharedptn = ptn;
                 m_nodes.Insert(0, aNode);
 
-                if (_dateFrom0000 + TimeSpan.TicksPerDay < m_nodes[0].from0000)
+                if (_dateFrom0000 + TimeSpan.TicksPerDay < m_nodes[1].from0000)
                 {
                     aNode = new _NODE();
                     aNode.from0000 = _dateFrom0000 + TimeSpan.TicksPerDay;
