@@ -94,7 +94,7 @@ namespace Kouteizu.IO
                             } else if (table.Columns[c].DataType == typeof(bool)) {
                                 newRow[c] = (sVal == "1" || bool.TrueString.Equals(sVal, StringComparison.OrdinalIgnoreCase));
                             } else {
-                                newRow[c] = Convert.ChangeType(sVal, table.Columns[c].DataType);
+                                newRow[c] = Convert.ChangeType(sVal, table.Columns[c].DataType, CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -210,7 +210,7 @@ namespace Kouteizu.IO
             }
             if (type == typeof(decimal)) {
                 if (Convert.IsDBNull(obj)) return "";
-                return ((decimal)obj).ToString();
+                return ((decimal)obj).ToString(CultureInfo.InvariantCulture);
             }
             if (type == typeof(Int16)) {
                 if (Convert.IsDBNull(obj)) return "";
@@ -230,7 +230,7 @@ namespace Kouteizu.IO
             }
             if (type == typeof(float)) {
                 if (Convert.IsDBNull(obj)) return "";
-                return ((float)obj).ToString();
+                return ((float)obj).ToString(CultureInfo.InvariantCulture);
             }
             if (type == typeof(string)) {
                 if(Convert.IsDBNull(obj)) return "";
@@ -265,7 +265,7 @@ namespace Kouteizu.IO
             }
             if (type == typeof(double)) {
                 if (Convert.IsDBNull(obj)) return "";
-                return ((double)obj).ToString();
+                return ((double)obj).ToString(CultureInfo.InvariantCulture);
             }
             if (type == typeof(Kouteizu.DataType.UPString)) {
                 if (Convert.IsDBNull(obj)) return "";
