@@ -201,6 +201,9 @@ namespace Kouteizu.DataType {
 			return a;
 		}
 		public static KZDouble operator %(KZDouble a, KZDouble b) {
+			if (a.IsEmpty() && b.IsEmpty()) {
+				return new KZDouble();
+			}
 			return new KZDouble(a.Value % b.Value);
 		}
 		public static implicit operator double(KZDouble v) {
@@ -317,7 +320,10 @@ namespace Kouteizu.DataType {
 				}
 			} else {
 				double a = this.ToDouble();
-				double b = Convert.ToDouble(obj.ToString());
+				double b;
+				if (!double.TryParse(obj.ToString(), out b)) {
+					return 1;
+				}
 				if (a == b) {
 					return 0;
 				} else if (a < b) {

@@ -562,7 +562,10 @@ namespace Kouteizu.DataType
                 Double a_value, b_value;
 
                 a_value = this.ToDouble();
-                b_value = Convert.ToDouble(obj.ToString());
+                if (!Double.TryParse(obj.ToString(), out b_value))
+                {
+                    return 1;
+                }
 
                 if (a_value == b_value)
                 {

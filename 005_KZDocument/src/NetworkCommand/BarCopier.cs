@@ -342,7 +342,7 @@ namespace Kouteizu.NetworkCommand
                     continue;
                 }
 
-                if (!SetTreeNodeToBar(newA, nodeNew, newConstraints, groupbarOverwriteMode, mapSrcToDstTREEID_CanBeNull))
+                if (!SetTreeNodeToBar(newA, nodeNew, newConstraints, ref groupbarOverwriteMode, mapSrcToDstTREEID_CanBeNull))
                 {
                     continue;
                 }
@@ -364,7 +364,7 @@ namespace Kouteizu.NetworkCommand
             }
         }
 
-        private bool SetTreeNodeToBar(ActivityBar newA, TreeNode nodeSrc, ICollection<Constraint> newConstraints, GroupbarOverwriteMode groupbarOverwriteMode, TREEID[] mapSrcToDstTREEID_CanBeNull)
+        private bool SetTreeNodeToBar(ActivityBar newA, TreeNode nodeSrc, ICollection<Constraint> newConstraints, ref GroupbarOverwriteMode groupbarOverwriteMode, TREEID[] mapSrcToDstTREEID_CanBeNull)
         {
             TreeNode nodeNew = nodeMap[nodeSrc];
             TREEID idTreeOfNewNode = KZCommand.GetTreeID(docDst, nodeNew);

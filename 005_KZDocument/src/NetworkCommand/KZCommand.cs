@@ -1223,6 +1223,7 @@ namespace Kouteizu.NetworkCommand
             else
             {
                 pos.nodeCurrent = pos.nodeCurrent.Parent;
+                pos.iDepth--;
                 return pos.nodeCurrent;
             }
         }

@@ -103,7 +103,7 @@ namespace Kouteizu.NetworkCommand.Helper
             _EnsureNumberOfRows(kzds.Tables["A_DNOD5"], 0, 0);
             _EnsureNumberOfRows(kzds.Tables["A_DNOD6"], 0, 0);
 
-            _EnsureNumberOfRows(kzds.Tables["A_DNOD6"], 1, 1);
+            _EnsureNumberOfRows(kzds.Tables["A_ANA"], 1, 1);
             _EnsureNumberOfRows(kzds.Tables["FILEVERSION"], 1, 1);
 
             _EnsureNumberOfRows(kzds.Tables["X_OPT"], 1, 1);

@@ -108,7 +108,7 @@ namespace Kouteizu.NetworkCommand.Helper
             foreach (DataRow rowWPN in kzds.Tables["A_WPN"].Rows)
             {
                 DataRow rowDEF;
-                if (rowWPN["WNUM"] == null)
+                if (Convert.IsDBNull(rowWPN["WNUM"]))
                     continue;
 
                 if (!mapWNUMOfWPNDEF.ContainsKey(KZConvert.ToInt32(rowWPN["WNUM"])))
@@ -126,7 +126,7 @@ namespace Kouteizu.NetworkCommand.Helper
             foreach (DataRow rowA in kzds.Tables["A_A"].Rows)
             {
                 DataRow rowDEF;
-                if (rowA["S_WPN"] == null)
+                if (Convert.IsDBNull(rowA["S_WPN"]))
                     continue;
 
                 if (!mapWNUMOfWPNDEF.ContainsKey(KZConvert.ToInt32(rowA["S_WPN"])))
