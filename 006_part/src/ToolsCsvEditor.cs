@@ -149,6 +149,7 @@ namespace ToolsCsvEditor
 				return null;
 
 			object obj = regKey.GetValue( "DIR_HOME" );
+			regKey.Close();
 			if ( obj == null )
 				return null;
 
@@ -641,7 +642,7 @@ namespace ToolsCsvEditor
 		public struct SHFILEINFO
 		{
 			public IntPtr hIcon;
-			public IntPtr iIcon;
+			public int iIcon;
 			public uint dwAttributes;
 			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
 			public string szDisplayName;
